@@ -23,6 +23,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Results
         [Description("Aacs All")] AacsAll = Aacs1_3 | Aacs1_4 | Aacs1_7 | AacsClass1Basic | AacsClass2 | AacsClass3,
         [Description("CAPSS and Aacs Class 2/3")] CapssAndAaacsClass2And3 = CAPSS | AacsClass2 | AacsClass3,
         [Description("CAPSS and All Aacs")] CapssAndAllAacs = CAPSS | AacsAll,
+        [Description("Aacs Class 2/3")] AacsClass2And3 = AacsClass2 | AacsClass3,
+        [Description("Standard")] Standard = 1 << 8,
+        [Description("Workstation Only")] WorkstationOnly = 1 << 9,
     }
 
     public static class ProfileExtensions

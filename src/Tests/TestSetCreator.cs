@@ -26,15 +26,15 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests
         /// </summary>
         /// <param name="testParams">All the settings required to run the relevant tests</param>
         /// <param name="testIds">The selected test ids in the test set creator class.</param>
-        /// <returns>A list of tests to run in the <see cref="ITest"/></returns>
+        /// <returns>The tests that can run (Item1) and the <see cref="TestInfo"/> of those that can't (Item2)</returns>
         public static Tuple<IList<ITest>, IList<TestInfo>> GenerateTests(ITestParams testParams, HashSet<Guid> testIds = null)
         {
             // Instantiate tests to return
             List<ITest> allTests = new List<ITest>();
-            // Unrunnable tests
-            List<ITest> unrunnableTests = new List<ITest>();
             // Runnable tests
-            List<TestInfo> runnableTests = new List<TestInfo>();
+            List<ITest> runnableTests = new List<ITest>();
+            // Unrunnable tests
+            List<TestInfo> unrunnableTests = new List<TestInfo>();
 
             // Get all assemblies in the current app domain
             var allTypesInAssemblies = AppDomain.CurrentDomain.GetAssemblies().SelectMany(s => s.GetTypes());
@@ -80,7 +80,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests
                     // AacsClass2And3, class 1 adds only AacsClass1, and 0 adds neither.
                     if (aacsClass >= 1)
                     {
-                        m_runningProfiles.Add(Profile.AacsClass1);
+                        m_runningProfiles.Add(Profile.AacsClass1Basic);
                     }
                     if (aacsClass >= 2)
                     {
@@ -113,20 +113,20 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests
             // loop through tests and determine if we can run them
             foreach (ITest testInfo in allTests)
             {
-                // The Item1 list returned holds only the unrunnable test instances. The Item2 list
-                // holds TestInfo for the ones that can run.
-                if (testInfo.GetRunnability() == Runnability.Unrunnable)
+                // The Item1 list returned holds the runnable test instances. The Item2 list holds
+                // TestInfo for the ones that can't run.
+                if (testInfo.GetRunnability() == TestRunnability.Runnable)
                 {
-                    unrunnableTests.Add(testInfo);
+                    runnableTests.Add(testInfo);
                 }
                 else
                 {
-                    runnableTests.Add(testInfo.GetTestInfo());
+                    unrunnableTests.Add(testInfo.GetTestInfo());
                 }
             }
 
             // make objects to return
-            return new Tuple<IList<ITest>, IList<TestInfo>>(unrunnableTests, runnableTests);
+            return new Tuple<IList<ITest>, IList<TestInfo>>(runnableTests, unrunnableTests);
         }
     }
 }

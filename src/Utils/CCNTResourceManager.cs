@@ -172,9 +172,27 @@ public sealed partial class CCNTResourceManager : IDisposable
     /// </summary>
     public void Dispose()
     {
-        // Dispose(bool) is implemented in the other part of this partial class.
         Dispose(true);
         GC.SuppressFinalize(this);
+    }
+
+    /// <summary>
+    /// Frees the message DLLs once; the locale DLL is freed only when it is not the default one.
+    /// </summary>
+    private void Dispose(bool disposing)
+    {
+        if (this.disposed)
+        {
+            return;
+        }
+
+        if (this.messageDllPointer != this.defaultMessageDllPointer)
+        {
+            NativeMethods.FreeLibrary(this.messageDllPointer);
+        }
+
+        NativeMethods.FreeLibrary(this.defaultMessageDllPointer);
+        this.disposed = true;
     }
 
     /// <summary>Singleton instance of the CCNTResourceManager with static initialising behaviour.</summary>

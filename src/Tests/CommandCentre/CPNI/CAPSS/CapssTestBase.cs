@@ -143,7 +143,7 @@ abstract class CapssTestBase : Test
         {
             testNameWithProfile.Append(Profile.CAPSS.ToString());
         }
-        bool aacsClass1 = RunningProfiles.Contains(Profile.AacsClass1);
+        bool aacsClass1 = RunningProfiles.Contains(Profile.AacsClass1Basic);
         bool aacsClass2And3 = RunningProfiles.Contains(Profile.AacsClass2And3);
         if (aacsClass1 || aacsClass2And3)
         {
@@ -162,7 +162,7 @@ abstract class CapssTestBase : Test
             {
                 if (aacsClass1)
                 {
-                    testNameWithProfile.Append(Profile.AacsClass1.Description());
+                    testNameWithProfile.Append(Profile.AacsClass1Basic.Description());
                 }
                 else
                 {
