@@ -1,6 +1,5 @@
 using Zalmelin.Security.SecurityHealthCheck.Results;
 using Zalmelin.Security.SecurityHealthCheck.Tests.Base;
-using Zalmelin.Security.SecurityHealthCheck.UI.TestResultDisplay;
 using System.Linq;
 using System.ComponentModel;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Zalmelin.Security.SecurityHealthCheck.Results;
 using Zalmelin.Security.SecurityHealthCheck.Tests.Base;
-using Zalmelin.Security.SecurityHealthCheck.UI.TestResultDisplay;
 
 
 namespace Zalmelin.Security.SecurityHealthCheck.UI.Output

@@ -1,19 +1,21 @@
-using System.Windows;
 using System.Windows.Controls;
-using Zalmelin.Security.SecurityHealthCheck.Tests.Base;
-using Zalmelin.Security.SecurityHealthCheck.UI.TestResultDisplay;
 
 namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
 {
     /// <summary>
-    /// Interaction logic <see cref="ResultsView.xaml"/>
+    /// The test results view
     /// </summary>
     public partial class ResultsView : UserControl
     {
+        /// <summary>
+        /// Constructor for the results view
+        /// </summary>
         public ResultsView()
         {
             // Code-behind only; ResultsPresenter sets the DataContext and attaches the button and
             // checkbox handlers.
+            // Loads the XAML-declared controls (SelectAllCheckBox, TestResultsListBox,
+            // ReloadAllBtn); none of them can be referenced before this call.
             InitializeComponent();
         }
     }

@@ -66,7 +66,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Setup
         /// Shows the one-based number of the check in progress against the total, for example 2 of
         /// 3 while the second check runs.
         /// </summary>
-        public string ProgressMessage => string.Format(Resources.ValidationProgressMessage, CurrentProcessingIndex, ValidationChecks.Count);
+        public string ProgressMessage => string.Format(Properties.Resources.ValidationProgressMessage, CurrentProcessingIndex, ValidationChecks.Count);
 
         protected virtual void OnPropertyChanged(string propertyName)
         {
