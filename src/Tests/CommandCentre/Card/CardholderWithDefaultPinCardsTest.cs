@@ -30,13 +30,13 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Card
         }
 
         /// <summary>
-        /// Server runs below release 730 are reported as unsupported; any other runnability from
+        /// Runs below release 730 are reported as unsupported; any other runnability from
         /// the base passes through unchanged.
         /// </summary>
         public override TestRunnability GetRunnability()
         {
             var runnability = base.GetRunnability();
-            if (runnability == TestRunnability.RunnableOnServer && TestParams.Version.Release < 730)
+            if (runnability == TestRunnability.Runnable && TestParams.Version.Release < 730)
             {
                 return TestRunnability.VersionNotSupported;
             }

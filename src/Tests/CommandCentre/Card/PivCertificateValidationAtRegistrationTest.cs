@@ -51,9 +51,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Card
             }
 
             var runnability = base.GetRunnability();
-            // Server runs below release 770 are also reported as unsupported; any other
+            // Runs below release 770 are also reported as unsupported; any other
             // runnability from the base passes through unchanged.
-            if (runnability == TestRunnability.RunnableOnServer && TestParams.Version.Release < 770)
+            if (runnability == TestRunnability.Runnable && TestParams.Version.Release < 770)
             {
                 return TestRunnability.VersionNotSupported;
             }

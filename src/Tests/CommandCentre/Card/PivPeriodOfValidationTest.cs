@@ -57,7 +57,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Card
             // 	The column 'CertValidationInterval' no longer exists in newer versions. 
             //  To retain backwards compatibility, we'll instead pull these values from a new table (PivCardCertValidationSettings).
             //  For value interpretation, 0-12 represents number of hours. A negative value represents Never.
-            string query = $@"IF EXISTS(SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'PivCardTypeSettings')
+            string query = $@"IF EXISTS(SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'PivCardTypeSettings' AND COLUMN_NAME = 'CertValidationInterval')
 	              EXEC('SELECT ft.ID, ft.Name, piv.CertValidationInterval
 						FROM FTItem ft
 						INNER JOIN PivCardTypeSettings piv ON ft.ID = piv.FTItemID

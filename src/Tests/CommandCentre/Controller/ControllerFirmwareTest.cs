@@ -50,7 +50,7 @@ public class ControllerFirmwareTest : Test
     /// <summary>
     /// The first version Controller Packages were introduced, versions before this will be flagged as Medium Severity
     /// </summary>
-    private static readonly CommandCentreVersion PRE_CONTROLLER_PACKAGE_VERSION = new CommandCentreVersion(8, 10);
+    private static readonly CommandCentreVersion PRE_CONTROLLER_PACKAGE_VERSION = new CommandCentreVersion(810);
 
     /// <summary>
     /// The severity to set to all Controllers that are running firmware/software that doesn't have any Cves applied, but is running a version
@@ -64,9 +64,9 @@ public class ControllerFirmwareTest : Test
     /// <param name="testParams">The test parameters</param>
     public ControllerFirmwareTest(ITestParams testParams) : base(testParams)
     {
-        // Strictly greater, so a Command Centre at exactly 8.10 takes the legacy firmware path in
-        // both the query and the parser.
-        bertHasFirmwarePackages = TestParams.Version > PRE_CONTROLLER_PACKAGE_VERSION;
+        // Compares releases only, so every 8.10 build takes the legacy firmware path in both the
+        // query and the parser; with no installed version it is false.
+        bertHasFirmwarePackages = TestParams.Version?.Release > PRE_CONTROLLER_PACKAGE_VERSION.Release;
     }
 
     /// <summary>

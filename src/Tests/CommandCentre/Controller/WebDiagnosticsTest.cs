@@ -29,9 +29,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Controller
         public override TestRunnability GetRunnability()
         {
             var runnability = base.GetRunnability();
-            // Only server runs are version gated: a release below 800 is reported as unsupported,
+            // Only a runnable test is version gated: a release below 800 is reported as unsupported,
             // and any other runnability from the base passes through unchanged.
-            if (runnability == TestRunnability.RunnableOnServer && TestParams.Version.Release < 800)
+            if (runnability == TestRunnability.Runnable && TestParams.Version.Release < 800)
             {
                 return TestRunnability.VersionNotSupported;
             }
@@ -61,7 +61,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Controller
                 // A site-wide disable overrides every DIP switch, so the test returns zero
                 // findings with an empty details list, keeping the same details key as a normal
                 // run.
-                bool disableBert = System.Convert.ToBoolean(await DatabaseHelper.ExecuteScalar("SELECT DisableBertWebServices FROM SingleValues", shouldLogErrors: true));
+                bool disableBert = System.Convert.ToBoolean(await DatabaseHelper.ExecuteScalar("SELECT DisableBertWebServices FROM SingleValues"));
                 if (disableBert)
                 {
                     summary.Add("Site has disabled Controller web services", true);

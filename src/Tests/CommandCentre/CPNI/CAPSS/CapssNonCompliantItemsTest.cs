@@ -47,7 +47,7 @@ class CapssNonCompliantItemsTest : CapssTestBase
     /// </summary>
     protected override Task<TestResult> DoTestAsync() => DatabaseHelper.ExecuteQueryAndProcess<TestResult>($@"SELECT ft.ID, ft.Name
 FROM FTItem ft
-WHERE ft.DeletionTime IS NULL AND ft.HomeServerID = 0 AND ft.TypeID in ({(int)Zalmelin.Security.SecurityHealthCheck.Entities.FtItemType.MobileDevice}, {(int)Zalmelin.Security.SecurityHealthCheck.Entities.FtItemType.CloudDevice})", GenerateResults);
+WHERE ft.DeletionTime IS NULL AND ft.HomeServerID = 0 AND ft.TypeID in ({(int)MileVo.FTItemType.MobileDevice}, {(int)MileVo.FTItemType.Cloud})", GenerateResults);
 
     private async Task<TestResult> GenerateResults(SqlDataReader dataReader)
     {

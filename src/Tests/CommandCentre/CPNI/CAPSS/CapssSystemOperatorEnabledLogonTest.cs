@@ -51,12 +51,12 @@ class CapssSystemOperatorEnabledLogonTest : CapssTestBase
         IDictionary<string, object> details = new Dictionary<string, object>();
 
         // The event type's own default action plan wins. The left join can return a row with a
-        // null priority when the plan has no state for this state code. That DBNull is not null,
-        // so the int cast would throw.
+        // null priority when the plan has no state for this state code; that DBNull counts as no
+        // priority, like a missing row.
         object? operatorLogonAlarmPriority = await DatabaseHelper.ExecuteScalar($@"Select aps.Priority From EventTypeDefaultActionPlan etdap
 left outer join ActionPlanState aps on etdap.ActionPlanId = aps.ActionPlanID and aps.StateCode = {COMMAND_CENTRE_STATE_CODE}
 where etdap.EventTypeId = {EVENT_TYPE_NUM}");
-        if (operatorLogonAlarmPriority != null)
+        if (operatorLogonAlarmPriority != null && operatorLogonAlarmPriority != DBNull.Value)
         {
             if ((int)operatorLogonAlarmPriority < HIGH_PRIORITY)
             {
@@ -65,14 +65,14 @@ where etdap.EventTypeId = {EVENT_TYPE_NUM}");
         }
         else
         {
-            // This runs only when the event type has no default action plan row; the event group's
-            // default plan is used instead.
+            // This runs when the event type's default action plan gives no priority; the event
+            // group's default plan is used instead.
             object? defaultPriority = await DatabaseHelper.ExecuteScalar($@"SELECT aps.Priority FROM EventGroup eg
 LEFT OUTER JOIN ActionPlanState aps ON eg.DefaultActionPlanID = aps.ActionPlanID and aps.StateCode = {COMMAND_CENTRE_STATE_CODE}
 WHERE eg.ID = {EVENT_GROUP_NUM}");
             // If the group gives no priority either, no recommendation is added and the test
             // passes.
-            if (defaultPriority != null && (int)defaultPriority < HIGH_PRIORITY)
+            if (defaultPriority != null && defaultPriority != DBNull.Value && (int)defaultPriority < HIGH_PRIORITY)
             {
                 recommendations.Add($"Configure the Event Type 'System Operator Logon Enabled' to have a High or above alarm priority");
             }

@@ -17,14 +17,14 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.ReaderA
         }
 
         /// <summary>
-        /// The version check only runs when the base class reports Recommended. Any other state
+        /// The version check only runs when the base class reports Runnable. Any other state
         /// from the base is passed through unchanged.
         /// </summary>
         public override TestRunnability GetRunnability()
         {
             var testState = base.GetRunnability();
 
-            if (testState != TestRunnability.Recommended)
+            if (testState != TestRunnability.Runnable)
             {
                 //  don't need to check other options
             }
