@@ -6,6 +6,7 @@ using Zalmelin.Security.SecurityHealthCheck.Validation;
 
 namespace SecurityHealthCheck.UnitTests;
 
+[Collection(WorkingFolderFiles.Name)]
 public class ValidationTests : IDisposable
 {
     public void Dispose() => File.Delete(Constants.InstalledThirdPartyFilesFile);

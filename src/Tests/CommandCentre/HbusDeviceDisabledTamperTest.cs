@@ -46,7 +46,7 @@ WHERE ft.HomeServerID = 0 AND ft.DeletionTime IS NULL AND
 ft.ID in (SELECT * FROM @IdTable) 
 ORDER BY ft.Name";
 
-			return DatabaseHelper.ExecuteQueryAndProcess(hbusDisableTamperDeviceQuery, GenerateResults, useCachedResults: true);
+			return DatabaseHelper.ExecuteQueryAndProcess(hbusDisableTamperDeviceQuery, GenerateResults);
 		}
 
 		private async Task<TestResult> GenerateResults(SqlDataReader hbusDeviceDataReader)

@@ -69,45 +69,6 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Password
 
         }
 
-        private async Task<Func<byte[], Task<string>>> GetDecryptionFunction(bool hasRecoveryCodeEncryption)
-        {
-            if (hasRecoveryCodeEncryption)
-            {
-                // >= v7.70
-                var aesKey = await CryptoHelper.GetDEK(TestParams.RecoveryCode);
-                return async encryptedPassword =>
-                {
-                    // The decrypted bytes are read as UTF-8. A password that decrypts to zero
-                    // bytes becomes an empty string and is flagged as blank.
-                    var encoding = Encoding.UTF8;
-                    var decrypted = await CryptoHelper.AesDecrypt(encryptedPassword, aesKey);
-                    return encoding.GetString(decrypted);
-                };
-            }
-            else
-            {
-                // < v7.70
-                var scrambledSerial = 0;
-                try
-                {
-                    // A missing Serial value unboxes as null and throws, as does a non-int value.
-                    // Either case is rethrown as a TestException so the test fails with a clear
-                    // reason.
-                    scrambledSerial = (int)RegistryHelper.GetCommandCentreRegistryValue("Serial");
-                    return encryptedPassword =>
-                    {
-                        // The int Serial is reinterpreted as uint, so a negative registry value
-                        // keeps its bit pattern.
-                        return Task.FromResult(Encrypt32.DecryptPassword(encryptedPassword, (uint)scrambledSerial));
-                    }; 
-                }
-                catch (Exception ex)
-                {
-                    throw new TestException("Could not retrieve 'Serial' from Command Centre Registry", ex);
-                }
-            }
-        }
-
         private async Task<IReadOnlyCollection<Archive>> ProcessArchivePasswords(
             SqlDataReader archivePasswordReader,
             Func<byte[], Task<string>> decryptArchivePasswordsFunc)

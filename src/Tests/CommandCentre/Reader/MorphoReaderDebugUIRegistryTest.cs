@@ -35,12 +35,12 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
 
         /// <summary>
         /// Adds a version floor on top of the base checks. The floor is applied only when the base
-        /// result is VersionSupported, so any other base verdict passes through unchanged.
+        /// result is Runnable, so any other base verdict passes through unchanged.
         /// </summary>
         public override TestRunnability GetRunnability()
         {
             TestRunnability testRunnability = base.GetRunnability();
-            if (testRunnability == TestRunnability.VersionSupported)
+            if (testRunnability == TestRunnability.Runnable)
             {
                 // Releases below 900 are reported as unsupported for this test.
                 if (TestParams.Version.Release < 900)

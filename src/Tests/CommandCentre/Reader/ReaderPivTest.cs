@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Zalmelin.Security.SecurityHealthCheck.Results;
 using Zalmelin.Security.SecurityHealthCheck.Tests.Base;
 using Zalmelin.Security.SecurityHealthCheck.Utils;
-using static ReaderTechHelpers;
+using static Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader.ReaderTechHelpers;
 
 namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
 {

@@ -103,7 +103,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Site
 			// The state list is chosen by release number and inserted with string.Format. Both
 			// lists are constants, so no outside input reaches the SQL text.
 			return DatabaseHelper.ExecuteQueryAndProcess(
-				string.Format(query, TestParams.Version.Release <= 730 ? statesConditionLater : statesCondition712AndEarlier),
+				string.Format(query, TestParams.Version.Release <= 730 ? statesCondition712AndEarlier : statesConditionLater),
 				GenerateResults);
 		}
 

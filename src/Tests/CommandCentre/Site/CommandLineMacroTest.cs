@@ -60,7 +60,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Site
 			if (await DatabaseHelper.IsValidColumn("SingleValues", "DisableCommandLineMacros"))
 			{
 				// Check whether the global option to disable CLM's has been enforced
-				if (Convert.ToBoolean(await DatabaseHelper.ExecuteScalar("SELECT DisableCommandLineMacros FROM SingleValues", isPii: true)))
+				if (Convert.ToBoolean(await DatabaseHelper.ExecuteScalar("SELECT DisableCommandLineMacros FROM SingleValues")))
 				{
 					var clmDisabledSummary = new Dictionary<string, object>
 					{

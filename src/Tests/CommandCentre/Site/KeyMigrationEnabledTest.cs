@@ -74,7 +74,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Site
                 var toFrom = "\" to \"In Progress\"";
                 var timeStamp = await DatabaseHelper.ExecuteQueryAndProcess($@"select top(1) OccurrenceTime from Event e join RelatedItems r on e.ID = r.EventID
                       where e.EventType = 15005 and e.HomeServerID = 0 and r.RelationCode = 15 and r.FTItemID = {elmoID} " +
-                        $" and e.Details like N'%{toFrom}%' order by e.OccurrenceTime desc", ProcessEventDate, logException: false);
+                        $" and e.Details like N'%{toFrom}%' order by e.OccurrenceTime desc", ProcessEventDate);
 
                 // DateTime.MinValue means no matching event was found, so the start is treated as
                 // older than any event kept.

@@ -66,16 +66,16 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Site
 
                 // The search text is built from the server's own localised message strings, so it
                 // matches the event text in the installed language.
-                var elmoParamMigrationState = CCNTResourceManager.Instance.GetMessage(CcntMsgConst.FieldNameMifareSiteKeyMigrationState);
+                var elmoParamMigrationState = CCNTResourceManager.Instance.GetMessage(CcntMsgConst.FieldNameMifareSiteKeyMigrationState, true);
                 var elmoStateIDs = new[] { CcntMsgConst.ElmoMigrationStateInProgress, CcntMsgConst.ElmoMigrationStatePaused };
-                var elmoStateParams = elmoStateIDs.Select(x => CCNTResourceManager.Instance.GetMessage(x)).ToArray();
+                var elmoStateParams = elmoStateIDs.Select(x => CCNTResourceManager.Instance.GetMessage(x, true)).ToArray();
 
                 // Builds the "from In Progress to Paused" text from the from-to template; the
                 // by-operator part is cut off by the surrounding wildcards.
                 var toFrom = CCNTResourceManager.Instance.GetMessage(CcntMsgConst.EventParamFromTo, true, new[] { elmoParamMigrationState, elmoStateParams[0], elmoStateParams[1] });
                 var timeStamp = await DatabaseHelper.ExecuteQueryAndProcess($@"select top(1) OccurrenceTime from Event e join RelatedItems r on e.ID = r.EventID
                       where e.EventType = 15005 and e.HomeServerID = 0 and r.RelationCode = 15 and r.FTItemID = {elmoID} " +
-                        $" and e.Details like N'%{toFrom?.Replace("'", "''")}%' order by e.OccurrenceTime desc", ProcessEventDate, logException: false);
+                        $" and e.Details like N'%{toFrom?.Replace("'", "''")}%' order by e.OccurrenceTime desc", ProcessEventDate);
 
                 if (timeStamp == DateTime.MinValue)
                 {
