@@ -50,21 +50,18 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
         }
 
         /// <summary>
-        /// The local severity is never changed after it is set to None, so the result and the
-        /// recommendation depend on what GenerateResults does.
+        /// The result, and whether the recommendation is added, come from GenerateResults.
         /// </summary>
         protected override Task<TestResult> DoTestAsync()
         {
-            int flaggedItemCount = 0;
             Severity severity = Severity.None;
             ICollection<string> recommendations = new List<string>();
-            IDictionary<string, object> summary = new Dictionary<string, object>();
-            IDictionary<string, object> details = new Dictionary<string, object>();
 
             // The settings are read from the group named by GetSchannelGroup, so that name must
             // match the registry key.
             IReadOnlyDictionary<string, bool> groupSettingsMap = GetGroupSettingsMap();
-            GenerateResults(groupSettingsMap);
+            var result = GenerateResults(groupSettingsMap);
+            severity = result.Severity;
 
             if (severity > Severity.None)
             {
@@ -72,7 +69,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
                 recommendations.Add(recommendation);
             }
 
-            return Task.FromResult(new TestResult(flaggedItemCount, severity, recommendations, summary, details));
+            return Task.FromResult(new TestResult(result.FlaggedItemCount, severity, recommendations, result.Summary, result.Details));
         }
     }
 }

@@ -42,20 +42,18 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
         }
 
         /// <summary>
-        /// The local severity stays None here, so this method itself never adds the recommendation.
+        /// The recommendation is added when GenerateResults finds any mismatch.
         /// </summary>
         protected override Task<TestResult> DoTestAsync()
         {
-            int flaggedItemCount = 0;
             Severity severity = Severity.None;
             ICollection<string> recommendations = new List<string>();
-            IDictionary<string, object> summary = new Dictionary<string, object>();
-            IDictionary<string, object> details = new Dictionary<string, object>();
 
             // The settings are read from the "Hashes" group; the names in the ideal map must match
             // its keys exactly.
             IReadOnlyDictionary<string, bool> groupSettingsMap = GetGroupSettingsMap();
-            GenerateResults(groupSettingsMap);
+            var result = GenerateResults(groupSettingsMap);
+            severity = result.Severity;
 
             if (severity > Severity.None)
             {
@@ -63,7 +61,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
                 recommendations.Add(recommendation);
             }
 
-            return Task.FromResult(new TestResult(flaggedItemCount, severity, recommendations, summary, details));
+            return Task.FromResult(new TestResult(result.FlaggedItemCount, severity, recommendations, result.Summary, result.Details));
         }
     }
 }

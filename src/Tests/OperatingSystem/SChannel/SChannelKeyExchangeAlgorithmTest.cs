@@ -38,21 +38,18 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
         }
 
         /// <summary>
-        /// As in the other checks, the local severity stays None, so the returned result never
-        /// carries these flags.
+        /// As in the other checks, the returned result carries the flags GenerateResults found.
         /// </summary>
         protected override Task<TestResult> DoTestAsync()
         {
-            int flaggedItemCount = 0;
             Severity severity = Severity.None;
             ICollection<string> recommendations = new List<string>();
-            IDictionary<string, object> summary = new Dictionary<string, object>();
-            IDictionary<string, object> details = new Dictionary<string, object>();
 
             // The settings are read from the "KeyExchangeAlgorithms" group, so the key names must
             // match the ideal map.
             IReadOnlyDictionary<string, bool> groupSettingsMap = GetGroupSettingsMap();
-            GenerateResults(groupSettingsMap);
+            var result = GenerateResults(groupSettingsMap);
+            severity = result.Severity;
 
             if (severity > Severity.None)
             {
@@ -60,7 +57,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
                 recommendations.Add(recommendation);
             }
 
-            return Task.FromResult(new TestResult(flaggedItemCount, severity, recommendations, summary, details));
+            return Task.FromResult(new TestResult(result.FlaggedItemCount, severity, recommendations, result.Summary, result.Details));
         }
     }
 }

@@ -107,14 +107,12 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
         protected override Task<TestResult> DoTestAsync()
         {
             // Safe defaults.
-            var flaggedItemCount = 0;
             var severity = Severity.None;
             ICollection<string> recommendations = new List<string>();
-            IDictionary<string, object> summary = new Dictionary<string, object>();
-            IDictionary<string, object> details = new Dictionary<string, object>();
 
             var actualSettingsMap = GetGroupSettingsMap();
-            GenerateResults(actualSettingsMap);
+            var result = GenerateResults(actualSettingsMap);
+            severity = result.Severity;
 
             // Recommendations.
             if (severity > Severity.Info)
@@ -122,7 +120,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
                 recommendations.Add("Configure the Windows server to require the latest version of TLS.");
             }
 
-            return Task.FromResult(new TestResult(flaggedItemCount, severity, recommendations, summary, details));
+            return Task.FromResult(new TestResult(result.FlaggedItemCount, severity, recommendations, result.Summary, result.Details));
         }
         /// <summary>
         /// Joins values with " - " and no trailing separator, e.g. ("SSL 3.0", "Server") gives "SSL

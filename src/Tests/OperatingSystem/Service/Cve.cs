@@ -34,14 +34,14 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.Service
         public Cve(string id,
             CveSeverity severity,
             string fixedInVersion,
-            bool affectsAllLowerReleases = false)
+            bool affectsAllLowerReleases = true)
         {
             Id = id;
             CveSeverity = severity;
             // The version string is parsed here, when the value is built, so a badly formed
             // version fails at the point where the CVE is declared.
             FixedIn = new CommandCentreVersion(fixedInVersion);
-            // It defaults to false, meaning only the FixedIn release is treated as affected unless
+            // It defaults to true, meaning every lower release is treated as affected too unless
             // the caller says otherwise.
             AffectsLowerReleases = affectsAllLowerReleases;
         }
