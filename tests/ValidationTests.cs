@@ -22,6 +22,7 @@ public class ValidationTests : IDisposable
     [Fact]
     public async Task WorkstationFilesListThatIsMalformedOrMissingFails()
     {
+        File.Delete(Constants.InstalledThirdPartyFilesFile);
         Assert.Equal(Resources.WorkstationThirdPartyFilesJsonError, await new WorkstationThirdPartyFilesJsonCheck().IsValid());
 
         File.WriteAllText(Constants.InstalledThirdPartyFilesFile, """{ "signature": "AAEC", "filesHash": """);

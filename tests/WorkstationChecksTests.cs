@@ -34,6 +34,7 @@ public class WorkstationChecksTests : IDisposable
     [Fact]
     public async Task MissingFilesListIsCritical()
     {
+        File.Delete(Constants.InstalledThirdPartyFilesFile);
         var result = await Check(Path.Combine(m_clientFolder, "CCFT.exe")).PerformTest(null);
 
         Assert.Equal(Severity.Critical, result.Severity);
