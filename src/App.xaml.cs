@@ -8,11 +8,6 @@ namespace Zalmelin.Security.SecurityHealthCheck
     /// </summary>
     public partial class App : Application
     {
-        /// <summary>
-        /// The install type a client workstation has in the registry.
-        /// </summary>
-        private const int WorkstationInstallType = 1;
-
         public static RuntimeOptions RuntimeOptions { get; private set; } = new RuntimeOptions();
 
         /// <summary>
@@ -21,7 +16,7 @@ namespace Zalmelin.Security.SecurityHealthCheck
         /// </summary>
         public static bool HasCommandCentreServer =>
             RegistryHelper.GetCommandCentreRegistryValue(RegistryHelper.InstallPath) != null
-            && RegistryHelper.GetCommandCentreRegistryValue(RegistryHelper.InstallType) as int? != WorkstationInstallType;
+            && RegistryHelper.GetCommandCentreRegistryValue(RegistryHelper.InstallType) as int? != UI.Setup.SetupPresenter.WorkstationInstationType;
 
         protected override void OnStartup(StartupEventArgs e)
         {

@@ -23,7 +23,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Setup
     /// </summary>
     internal class SetupPresenter
     {
-        private const int WorkstationInstationType = 1;
+        internal const int WorkstationInstationType = 1;
         private static readonly string LocalAppDataApps = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Apps\2.0\");
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 
