@@ -133,6 +133,15 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre
             }
         }
 
+        /// <summary>
+        /// The subject names that a signer file's certificate must carry.
+        /// </summary>
+        private static readonly string[] ZalmelinSigners =
+        {
+            "C=NZ, L=Hamilton, O=Zalmelin Group Ltd, CN=Zalmelin Group Ltd",
+            "C=NZ, S=Waikato, L=Hamilton, O=Zalmelin Group Limited, CN=Zalmelin Group Limited"
+        };
+
         protected List<InstallPathAndSignerFile> InstallationPaths { get; } = new List<InstallPathAndSignerFile>();
         protected InstalledThirdPartyFiles ThirdPartyFiles { get; set; }
         protected string HashFilePath { get; set; }
@@ -174,17 +183,22 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre
 
             byte[] bytesToBeSigned = Encoding.UTF8.GetBytes(pluginFilesSignBlob);
 
-            // Each install path is trusted only if the list's signature verifies against the
-            // public key of the certificate embedded in that path's signer file. A failed check
-            // skips the whole directory and records the hash list itself as a Critical failure.
+            // Each install path is trusted only if its signer file carries a valid Zalmelin
+            // signature and the list's signature verifies against the public key of that file's
+            // certificate. A failed check skips the whole directory and records the hash list
+            // itself as a Critical failure.
             Parallel.ForEach(this.InstallationPaths, (applicationPath) =>
             {
                 bool pluginSignValidationResult = false;
                 try
                 {
-                    RSA rsa = new X509Certificate2(X509Certificate.CreateFromSignedFile(applicationPath.SignerPath)).GetRSAPublicKey();
-                    pluginSignValidationResult = rsa.VerifyData(bytesToBeSigned, ThirdPartyFiles.Signature, HashAlgorithmName.SHA256,
-                        RSASignaturePadding.Pkcs1);
+                    var signer = GetSigner(applicationPath.SignerPath, out bool isValidSigner);
+                    if (isValidSigner && ZalmelinSigners.Contains(signer))
+                    {
+                        RSA rsa = new X509Certificate2(X509Certificate.CreateFromSignedFile(applicationPath.SignerPath)).GetRSAPublicKey();
+                        pluginSignValidationResult = rsa.VerifyData(bytesToBeSigned, ThirdPartyFiles.Signature, HashAlgorithmName.SHA256,
+                            RSASignaturePadding.Pkcs1);
+                    }
                 }
                 catch(Exception e)
                 {
@@ -233,16 +247,24 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre
                     // Files validly signed by one of these exact subject names are accepted
                     // without hashing. Any other signer, including a different formatting of the
                     // same name, falls through to the hash check.
-                    if (!isValidSignature || (signer != "C=NZ, L=Hamilton, O=Zalmelin Group Ltd, CN=Zalmelin Group Ltd" &&
-                         signer != "C=NZ, S=Waikato, L=Hamilton, O=Zalmelin Group Limited, CN=Zalmelin Group Limited" &&
+                    if (!isValidSignature || (!ZalmelinSigners.Contains(signer) &&
                          signer != "C=US, S=Washington, L=Redmond, O=Microsoft Corporation, CN=Microsoft Corporation" &&
                          signer != "C=US, S=Washington, L=Redmond, O=Microsoft Corporation, OU=MOPR, CN=Microsoft Corporation"))
                     {
+                        // A file that can't be read keeps a null hash and is reported below, and
+                        // the scan goes on with the next file.
                         byte[] hash = null;
-                        using (FileStream stream = File.OpenRead(file))
-                        using (SHA256 sha = SHA256.Create())
+                        try
                         {
-                            hash = sha.ComputeHash(stream);
+                            using (FileStream stream = File.OpenRead(file))
+                            using (SHA256 sha = SHA256.Create())
+                            {
+                                hash = sha.ComputeHash(stream);
+                            }
+                        }
+                        catch (Exception fileReadException)
+                        {
+                            logger.Error(fileReadException);
                         }
 
                         var key = GetRelativePathFor(path, file);
@@ -251,7 +273,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre
                         if (ThirdPartyFiles.FilesHash.TryGetValue(key, out byte[] expectedHash))
                         {
                             isKnownFile = true;
-                            if (hash.SequenceEqual(expectedHash))
+                            if (hash != null && hash.SequenceEqual(expectedHash))
                             {
                                 await UpdateProgress($"({m_current * 100 / m_total}%)");
                                 continue;
@@ -320,8 +342,8 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre
                 pFile = Marshal.AllocHGlobal(info.cbStruct)
             };
 
-            // The file info must live in unmanaged memory for the call; it is freed in the finally
-            // block whatever the result.
+            // The file info and its path string must live in unmanaged memory for the call; both
+            // are freed in the finally block whatever the result.
             Marshal.StructureToPtr(info, wvtdata.pFile, false);
 
             try
@@ -332,6 +354,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre
             }
             finally
             {
+                Marshal.DestroyStructure<WINTRUST_FILE_INFO>(wvtdata.pFile);
                 Marshal.FreeHGlobal(wvtdata.pFile);
             }
 
