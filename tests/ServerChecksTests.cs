@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Security.Cryptography;
 using Xunit;
 using Zalmelin.Security.SecurityHealthCheck.Results;
 using Zalmelin.Security.SecurityHealthCheck.Tests.Base;
@@ -57,6 +59,22 @@ public class ServerChecksTests
         Assert.All(from770, test => Assert.Equal(TestRunnability.UnspecifiedParams, test.GetRunnability()));
 
         Assert.Equal(TestRunnability.VersionNotSupported, new DefaultOperatorPasswordTest(Server(690)).GetRunnability());
+    }
+
+    [Fact]
+    public async Task EmailPasswordThatDoesNotDecryptFailsTheCheck()
+    {
+        var key = new byte[32];
+        using var aes = Aes.Create();
+        aes.Key = key;
+        // A blank password: no text, then the four zero bytes of the checksum.
+        byte[] stored = [.. new byte[16], .. aes.EncryptCbc(new byte[4], new byte[16])];
+        var test = new EmailPasswordTest(Server(900));
+        Task<bool> IsBlank(byte[] aesKey) =>
+            (Task<bool>)typeof(EmailPasswordTest).GetMethod("IsBlank", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(test, [aesKey, stored]);
+
+        Assert.True(await IsBlank(key));
+        await Assert.ThrowsAsync<TestException>(() => IsBlank(Enumerable.Repeat((byte)1, 32).ToArray()));
     }
 
     [Fact]

@@ -97,10 +97,10 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Password
                         }
                         catch (Exception ex)
                         {
-                            // A row that fails to decrypt is logged and skipped, not flagged. An
-                            // undecryptable archive therefore lowers the count instead of failing
-                            // the test.
+                            // A row that fails to decrypt is logged and fails the test, since its
+                            // password can't be told blank or not.
                             logger.Error(ex, $"Failed to decrypt an archive password for Archive with id: {id}");
+                            throw new TestException($"Could not decrypt the password of the Archive with id: {id}", ex);
                         }
                     }
                 }

@@ -92,8 +92,7 @@ internal class EmailPasswordTest : PasswordTest
 			Console.WriteLine("Password Check failed for password.");
 			Console.WriteLine(e);
 			NumberOfErrors++;
+			throw new TestException("Could not decrypt an email notification password", e);
 		}
-
-		return false;
 	}
 }

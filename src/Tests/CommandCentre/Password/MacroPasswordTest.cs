@@ -86,6 +86,7 @@ internal class MacroPasswordTest : PasswordTest
 				catch (Exception e)
 				{
 					logger.Error(e, $"Password Check failed for macro: {id}");
+					throw new TestException($"Could not decrypt the password of the macro with id: {id}", e);
 				}
 			}
 		}

@@ -58,8 +58,10 @@ internal abstract class OperatorPasswordTest : PasswordTest
             }
             catch (Exception ex)
             {
-                // A password that fails to decrypt is logged and the operator is not flagged.
+                // A password that fails to decrypt is logged and fails the test, since it can't
+                // be compared.
                 logger.Error(ex, $"Failed to decrypt the password of the Operator with id: {op.Id}");
+                throw new TestException($"Could not decrypt the password of the Operator with id: {op.Id}", ex);
             }
         }
 
