@@ -49,9 +49,10 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre
 			var systemOperatorFTItemId = (int)await DatabaseHelper.ExecuteScalar(
 				@"SELECT op.FTItemID FROM Operator op WHERE op.IsSystemOperator = 1");
 
-			// Is the system operator currently enabled to log in to the client?
-			var systemOperatorLoginEnabled =(bool)await DatabaseHelper.ExecuteScalar(
-				@"Select op.FTItemID, ft.Name, op.LogonName From Operator op, FTItem ft Where op.IsSystemOperator = 1 and op.AllowCommandCentreLogon = 1 and op.FTItemID = ft.ID AND ft.DivisionID = (select RootDivisionID from SingleValues)");
+			// Is the system operator currently enabled to log in to the client? Only then does
+			// the query return a row.
+			var systemOperatorLoginEnabled = await DatabaseHelper.ExecuteScalar(
+				@"Select op.FTItemID, ft.Name, op.LogonName From Operator op, FTItem ft Where op.IsSystemOperator = 1 and op.AllowCommandCentreLogon = 1 and op.FTItemID = ft.ID AND ft.DivisionID = (select RootDivisionID from SingleValues)") != null;
 			
 
 			// How much traffic has this operator caused in the last X days?

@@ -46,8 +46,8 @@ internal class DoorsPerControllerTest(ITestParams testParams) : Base.Test(testPa
         IDictionary<string, object> summary = new Dictionary<string, object>();
         IDictionary<string, object> details = new Dictionary<string, object>();
 
-        // The subquery keeps only controllers with more than MAX_SUGGESTED_DOOR_COUNT door
-        // relations, so every returned row belongs to a flagged controller.
+        // The subquery keeps only controllers with more than MAX_SUGGESTED_DOOR_COUNT relations
+        // to live doors on this server, so every returned row belongs to a flagged controller.
         var commandBuilder = "SELECT ft.name AS 'Controller', ft.Id AS 'Controller Id', ft2.name as 'Door', ft2.ID as 'Door Id'\r\n                  " +
                                       "FROM FTItem ft\r\n                  " +
                                       "JOIN DoorRelation dr ON dr.RelatedItemID = ft.ID\r\n                  " +
@@ -61,7 +61,10 @@ internal class DoorsPerControllerTest(ITestParams testParams) : Base.Test(testPa
                                       "AND dr.RelatedItemID IN (\r\n\t                  " +
                                       "SELECT dr2.RelatedItemID\r\n\t                  " +
                                       "FROM DoorRelation dr2\r\n\t                  " +
+                                      "JOIN FTItem ft3 ON ft3.ID = dr2.DoorID\r\n\t                  " +
                                       "WHERE RelatedItemID IS NOT NULL\r\n\t                  " +
+                                      "AND ft3.DeletionTime IS NULL\r\n\t                  " +
+                                      "AND ft3.HomeServerID = 0\r\n\t                  " +
                                       "AND RelationCode = 99 -- Controller\r\n\t                  " +
                                       "GROUP BY dr2.RelatedItemID\r\n\t                  " +
                                       $"HAVING COUNT(*) > {MAX_SUGGESTED_DOOR_COUNT}\r\n                  )";
@@ -72,9 +75,10 @@ internal class DoorsPerControllerTest(ITestParams testParams) : Base.Test(testPa
         foreach (var controller in controllerDoorAssociations.Keys)
         {
             var doorNames = controllerDoorAssociations[controller].Select(s => s.Name).ToList();
-            // The key includes the door count, e.g. "Main (12 doors)", which makes it unique even
-            // when two controllers share a name, unless their counts also match.
-            controllerDoorDetailsDictionary.Add(controller.Name + " (" + doorNames.Count + " doors)", doorNames);
+            // The key includes the door count, e.g. "Main (12 doors)", and the controller's Id
+            // when another controller of that name and count is already listed.
+            var key = controller.Name + " (" + doorNames.Count + " doors)";
+            controllerDoorDetailsDictionary.Add(controllerDoorDetailsDictionary.ContainsKey(key) ? key + " Id " + controller.Id : key, doorNames);
         }
 
         if (controllerDoorAssociations.Count > 0)

@@ -30,10 +30,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
 
         protected override Task<TestResult> DoTestAsync()
         {
-            // This query has no deletion or home-server filter, unlike the other reader tests, so
-            // every BiometricReader row is probed.
+            // Only live readers homed on this server are probed.
             return DatabaseHelper.ExecuteQueryAndProcess(@"SELECT Name, br.IpAddress FROM FTItem ft, BiometricReader br 
-                                                WHERE ft.ID = br.FTItemID", GenerateResults);
+                                                WHERE ft.ID = br.FTItemID AND ft.DeletionTime IS NULL AND ft.HomeServerID = 0", GenerateResults);
         }
 
         private async Task<TestResult> GenerateResults(SqlDataReader morphoDataReader)

@@ -40,7 +40,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
 
         protected override IReadOnlyCollection<Severity> GetPossibleSeverities()
         {
-            return new List<Severity> { Severity.None, Severity.High };
+            return new List<Severity> { Severity.None, Severity.Medium };
         }
 
         /// <summary>

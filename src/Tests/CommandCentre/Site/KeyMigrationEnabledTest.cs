@@ -89,9 +89,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Site
                 
                 details.Add("Key migration expires", expiry);
 
-                // Measures the span from start to expiry; with no start event, MinValue makes this
-                // span huge and forces the raise.
-                if (expiry.PassedTimeInMonths(timeStamp) >= 6)
+                // Raised when the expiry is 6 months or more ahead, or the start 6 months or more
+                // ago; with no start event, MinValue counts as long ago and forces the raise.
+                if (expiry.PassedTimeInMonths(DateTime.Now) >= 6 || DateTime.Now.PassedTimeInMonths(timeStamp) >= 6)
                 {
                     // Using all readers widens the exposure, so it rates High; a reader subset
                     // rates Low.
@@ -108,8 +108,8 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Site
         {
             await dbReader.ReadAsync();
             var migrationState = (MifareSiteKeyMigrationState)dbReader[0];
-            // A null expiry becomes MaxValue, so the migration never ends and the span check
-            // always passes.
+            // A null expiry becomes MaxValue, so the migration never ends and the expiry check
+            // always raises.
             var expiry = dbReader.IsDBNull(1) ? DateTime.MaxValue : ((DateTime)dbReader[1]).ToLocalTime();
             var useAllReaders = (bool)dbReader[2];
             return Tuple.Create(migrationState, expiry, useAllReaders);

@@ -88,7 +88,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Site
             // the check below cannot fire.
             if (restApiEnabled == 1)
             {
-                restClients = (int)(await DatabaseHelper.ExecuteScalar("SELECT Count(*) FROM RestClient", true));
+                restClients = (int)(await DatabaseHelper.ExecuteScalar("SELECT Count(*) FROM FTItem, RestClient WHERE FTItem.ID = FTItemID AND DeletionTime IS NULL", true));
             }
 
             if (restApiEnabled == 1 && restClients <= 0)
@@ -104,7 +104,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Site
             // all REST clients, so the REST check can pass while this one flags.
             if (cloudProxyEnabled == 1)
             {
-                cloudProxyClients = (int)(await DatabaseHelper.ExecuteScalar("SELECT Count(*) FROM RestClient WHERE AllowGatewayConnection = 1", true));
+                cloudProxyClients = (int)(await DatabaseHelper.ExecuteScalar("SELECT Count(*) FROM FTItem, RestClient WHERE FTItem.ID = FTItemID AND DeletionTime IS NULL AND AllowGatewayConnection = 1", true));
             }
 
             // Both checks can flag in one run, giving an item count of 2 with Medium severity

@@ -115,7 +115,8 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.AACS
             string accessZoneQuery =$@"SELECT Name, LockedAccessMode, UnlockedAccessMode 
                                                                                        FROM AccessZone
                                                                                        JOIN FTItem on FTItemID = ID
-                                                                                     WHERE LockedAccessMode = {codeOrCard} or UnlockedAccessMode = {codeOrCard}";
+                                                                                     WHERE FTItem.DeletionTime IS NULL AND FTItem.HomeServerID = 0
+                                                                                                                 AND (LockedAccessMode = {codeOrCard} or UnlockedAccessMode = {codeOrCard})";
             var accessZoneAccessModesTask = DatabaseHelper.ExecuteQueryAndProcess(accessZoneQuery, GenerateResultsAccessZone);
 
             // A failure in either query surfaces here. The following awaits only unwrap results
