@@ -12,6 +12,7 @@ public class ProfileTests
         Assert.Equal("Aacs Class 1 Basic", Profile.AacsClass1Basic.Description());
         Assert.Equal("Aacs Class 2/3", Profile.AacsClass2And3.Description());
         Assert.Equal("CAPSS and All Aacs", Profile.CapssAndAllAacs.Description());
+        Assert.Equal("CAPSS, Standard", (Profile.CAPSS | Profile.Standard).Description());
     }
 
     [Fact]

@@ -32,9 +32,10 @@ namespace Zalmelin.Security.SecurityHealthCheck.Results
     {
         public static string Description(this Profile profile)
         {
-            // Get the Description attribute value for the enum value
+            // Get the Description attribute value for the enum value; a combination with no
+            // member of its own has no field, and gives its flag names.
             FieldInfo fi = profile.GetType().GetField(profile.ToString());
-            DescriptionAttribute[] attributes = (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
+            DescriptionAttribute[] attributes = (DescriptionAttribute[])fi?.GetCustomAttributes(typeof(DescriptionAttribute), false) ?? [];
             return attributes.Length > 0 ? attributes.First().Description : profile.ToString();
         }
 

@@ -85,7 +85,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Results
         {
             LoadedRawJson = "";
             var formattingSetting = formatting ? Formatting.Indented : Formatting.None;
-            var unsignedContentJson = JsonConvert.SerializeObject(this, formattingSetting, DateTimeZoneHandlingJsonSetting);
+            // The signature covers the indented content, as LoadFromFile reads it back, whatever
+            // the file's own formatting.
+            var unsignedContentJson = JsonConvert.SerializeObject(this, Formatting.Indented, DateTimeZoneHandlingJsonSetting);
 
             var signature = CalcOldSignature(unsignedContentJson);
 

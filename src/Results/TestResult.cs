@@ -149,6 +149,11 @@ namespace Zalmelin.Security.SecurityHealthCheck.Results
             return ID.Equals(other.ID);
         }
 
+        /// <summary>
+        /// By ID, as Equals compares, so a set or dictionary finds an equal result.
+        /// </summary>
+        public override int GetHashCode() => ID.GetHashCode();
+
         public int GetHashCode(TestResult tr)
         {
             return tr.ID.GetHashCode();

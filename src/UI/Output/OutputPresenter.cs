@@ -121,6 +121,8 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
             try
             {
                 m_testRunInProgress = true;
+                // A cancel from an earlier run or a loaded file does not stop this one.
+                IsCancelled = false;
                 // The run works on the value returned by Copy, and later reruns reuse it.
                 RequiredDetails = setupDetails.Copy();
 
@@ -253,6 +255,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
             try
             {
                 m_testRunInProgress = true;
+                IsCancelled = false;
                 logger.Info("ReRunning tests...");
                 var generatedTestData = TestSetCreator.GenerateTests(RequiredDetails, testsToRerun);
                 var testsToRun = generatedTestData.Item1;

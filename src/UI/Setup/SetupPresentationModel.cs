@@ -355,6 +355,7 @@ internal class SetupPresentationModel : PresentationModel, INotifyDataErrorInfo
         {
             m_workstationOnly = value;
             OnPropertyChanged("WorkstationOnly");
+            OnPropertyChanged("CanRun");
         }
     }
 
