@@ -11,7 +11,7 @@ public class VersionTests
         var version = new CommandCentreVersion("8.00.188(QC9)");
 
         Assert.Equal(800, version.Release);
-        Assert.Equal(1889, version.Build);
+        Assert.Equal(188, version.Build);
         Assert.Equal("7.70.005", new CommandCentreVersion(770, 5).ToString());
         Assert.Equal("8.10.000", new CommandCentreVersion("8.10.0").ToString());
     }

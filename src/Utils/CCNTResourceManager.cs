@@ -147,16 +147,15 @@ public sealed partial class CCNTResourceManager : IDisposable
             if (arguments != null)
             {
                 // Message inserts are numbered from 1 but string.Format slots from 0, so %1
-                // becomes {1}, not {0}.
-                formattedMessage = Regex.Replace(formattedMessage, "%(\\d+)", "{$1}");
+                // becomes {1}, not {0}. Braces already in the text are doubled to stay literal.
+                var formattableMessage = Regex.Replace(formattedMessage.Replace("{", "{{").Replace("}", "}}"), "%(\\d+)", "{$1}");
                 // The empty first element fills slot {0}, so arguments[0] lands in {1}. For
                 // example, "%1 of %2" with ["a","b"] gives "a of b".
                 var argumentsList = new System.Collections.Generic.List<string> { "" };
                 argumentsList.AddRange(arguments);
-                // Any brace in the message text, or a slot number past the argument count, throws
-                // FormatException, which the catch below turns into returning the text as it stood
-                // before formatting.
-                formattedMessage = string.Format(formattedMessage, argumentsList.ToArray());
+                // A slot number past the argument count throws FormatException, which the catch
+                // below turns into returning the text as it stood before formatting.
+                formattedMessage = string.Format(formattableMessage, argumentsList.ToArray());
             }
         }
         catch (Exception)

@@ -29,8 +29,8 @@ public class CommandCentreVersion : IComparable<CommandCentreVersion>
     }
 
     /// <summary>
-    /// Non-digit characters are stripped before parsing, so "8.00.188(QC9)" yields Release 800 and
-    /// Build 1889, because the QC9 digits join the last part. At least two dot-separated parts are
+    /// A bracketed tag and other non-digit characters are stripped before parsing, so
+    /// "8.00.188(QC9)" yields Release 800 and Build 188. At least two dot-separated parts are
     /// required or indexing throws.
     /// </summary>
     public CommandCentreVersion(string version)
@@ -198,7 +198,7 @@ public class CommandCentreVersion : IComparable<CommandCentreVersion>
 
         private static string[] SplitVersion(string unsplitVersion)
         {
-            return Regex.Replace(unsplitVersion, @"[^0-9.]", string.Empty).Split('.');
+            return Regex.Replace(unsplitVersion, @"\(.*\)|[^0-9.]", string.Empty).Split('.');
         }
     }
 }

@@ -133,9 +133,8 @@ public class ControllerVersionBase : IComparable<ControllerVersionBase>
     /// <returns>Returns the hash code of the version.</returns>
     public override int GetHashCode()
     {
-        // Includes Prefix and Infix, which Equals ignores, so two versions that compare equal with
-        // different prefixes hash differently.
-        return Prefix.GetHashCode() + Release.GetHashCode() + Build.GetHashCode() + Infix.GetHashCode() + Suffix.GetHashCode();
+        // Leaves out Prefix and Infix, as Equals does, so versions that compare equal hash alike.
+        return Release.GetHashCode() + Build.GetHashCode() + Suffix.GetHashCode();
     }
 
     private int GetReleaseVersion(string version)

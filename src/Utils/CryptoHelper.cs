@@ -133,34 +133,47 @@ internal class CryptoHelper
             var hAlg = IntPtr.Zero;
             GCHandle pinnedSalt = GCHandle.Alloc(salt, GCHandleType.Pinned);
             GCHandle pinnedData = GCHandle.Alloc(data, GCHandleType.Pinned);
-
-            // The HMAC flag is required, because PBKDF2 needs an HMAC-capable SHA-512 provider.
-            var result = NativeMethods.BCryptOpenAlgorithmProvider(out hAlg, BCryptSha512Alg, null, BCryptAlgPointerHmacFlag);
-
-            if (result != Success)
+            GCHandle pinnedKeyBytes = default;
+            // The handles are freed whether the derivation succeeds or throws.
+            try
             {
-                throw new TestException("Failed to use BCryptOpenAlgorithmProvider. Ran out of memory or the handle is invalid or the algorithm identifier specified in the pszAlgId parameter cannot be found or the implementation specified in the pszImplementation parameter cannot be found.");
+                // The HMAC flag is required, because PBKDF2 needs an HMAC-capable SHA-512 provider.
+                var result = NativeMethods.BCryptOpenAlgorithmProvider(out hAlg, BCryptSha512Alg, null, BCryptAlgPointerHmacFlag);
+
+                if (result != Success)
+                {
+                    throw new TestException("Failed to use BCryptOpenAlgorithmProvider. Ran out of memory or the handle is invalid or the algorithm identifier specified in the pszAlgId parameter cannot be found or the implementation specified in the pszImplementation parameter cannot be found.");
+                }
+
+                // Output is 32 bytes, so the derived key is an AES-256 key.
+                var keyBytes = new byte[AesKeyLength];
+                pinnedKeyBytes = GCHandle.Alloc(keyBytes, GCHandleType.Pinned);
+                // The iteration constant is used here rather than numberOfIterations.
+                result = NativeMethods.BCryptDeriveKeyPBKDF2(hAlg, (byte[])pinnedData.Target, (uint)data.Length, (byte[])pinnedSalt.Target, (uint)salt.Length, NumberRecoveryCodeIterations, pinnedKeyBytes.AddrOfPinnedObject(), (uint)AesKeyLength, 0);
+
+                if (result != Success)
+                {
+                    throw new TestException("Failed to use BCryptDeriveKeyPBKDF2. Invalid arguments passed.");
+                }
+
+                result = NativeMethods.BCryptCloseAlgorithmProvider(hAlg, 0);
+
+                if (result != Success)
+                {
+                    throw new TestException("Failed to use BCryptCloseAlgorithmProvider. The handle is invalid.");
+                }
+
+                return keyBytes;
             }
-
-            // Output is 32 bytes, so the derived key is an AES-256 key.
-            var keyBytes = new byte[AesKeyLength];
-            GCHandle pinnedKeyBytes = GCHandle.Alloc(keyBytes, GCHandleType.Pinned);
-            // The iteration constant is used here rather than numberOfIterations.
-            result = NativeMethods.BCryptDeriveKeyPBKDF2(hAlg, (byte[])pinnedData.Target, (uint)data.Length, (byte[])pinnedSalt.Target, (uint)salt.Length, NumberRecoveryCodeIterations, pinnedKeyBytes.AddrOfPinnedObject(), (uint)AesKeyLength, 0);
-
-            if (result != Success)
+            finally
             {
-                throw new TestException("Failed to use BCryptDeriveKeyPBKDF2. Invalid arguments passed.");
+                pinnedSalt.Free();
+                pinnedData.Free();
+                if (pinnedKeyBytes.IsAllocated)
+                {
+                    pinnedKeyBytes.Free();
+                }
             }
-
-            result = NativeMethods.BCryptCloseAlgorithmProvider(hAlg, 0);
-
-            if (result != Success)
-            {
-                throw new TestException("Failed to use BCryptCloseAlgorithmProvider. The handle is invalid.");
-            }
-
-            return keyBytes;
         });
     }
 }

@@ -162,6 +162,7 @@ internal static class DatabaseHelper
     {
         // Table and column are inserted into the SQL unchanged. A null or DBNull result converts
         // to false.
-        return Convert.ToBoolean(await ExecuteScalar($"select {column} from {table}"));
+        var value = await ExecuteScalar($"select {column} from {table}");
+        return value is not DBNull && Convert.ToBoolean(value);
     }
 }
