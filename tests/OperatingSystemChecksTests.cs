@@ -30,6 +30,11 @@ public class OperatingSystemChecksTests
         protected override IReadOnlyDictionary<string, bool> GetGroupSettingsMap() => settings;
     }
 
+    private class KeyExchanges(IReadOnlyDictionary<string, bool> settings) : SChannelKeyExchangeAlgorithmTest(Details)
+    {
+        protected override IReadOnlyDictionary<string, bool> GetGroupSettingsMap() => settings;
+    }
+
     private static readonly Dictionary<string, bool> IdealProtocols = new()
     {
         ["Multi-Protocol Unified Hello - Client"] = false, ["Multi-Protocol Unified Hello - Server"] = false,
@@ -58,7 +63,7 @@ public class OperatingSystemChecksTests
     }
 
     [Fact]
-    public async Task SChannelCiphersAndHashesFlagWeakOnesAndMissingStrongOnes()
+    public async Task SChannelCiphersHashesAndKeyExchangesFlagWeakOnesAndMissingStrongOnes()
     {
         var ciphers = await new Ciphers(new Dictionary<string, bool>
         {
@@ -73,6 +78,10 @@ public class OperatingSystemChecksTests
         var hashes = await new Hashes(new Dictionary<string, bool> { ["MD5"] = false, ["SHA"] = false, ["SHA256"] = false }).PerformTest(null);
         Assert.Equal(Severity.Medium, hashes.Severity);
         Assert.Equal(1, hashes.FlaggedItemCount);
+
+        var keyExchanges = await new KeyExchanges(new Dictionary<string, bool> { ["Diffie-Hellman"] = false }).PerformTest(null);
+        Assert.Equal(Severity.Low, keyExchanges.Severity);
+        Assert.Equal(1, keyExchanges.FlaggedItemCount);
     }
 
     private static object Call(Type type, string method, object target, params object[] args) =>

@@ -77,6 +77,11 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
             var schannelSettingsMap = new Dictionary<string, bool>();
             var regSchannelGroupPath = RegSchannelPath + GetSchannelGroup();
             using var regSchannelGroupKey = Registry.LocalMachine.OpenSubKey(regSchannelGroupPath);
+            // A missing Protocols key leaves the map empty, so every protocol counts as enabled.
+            if (regSchannelGroupKey == null)
+            {
+                return schannelSettingsMap;
+            }
 
             // Iterate through protocol keys (SSL, TLS, PCT, MultiProtocol Unified Hello).
             foreach (var regProtocolKeyName in regSchannelGroupKey.GetSubKeyNames())

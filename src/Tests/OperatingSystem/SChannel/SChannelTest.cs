@@ -56,6 +56,11 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
 
             var regChannelGroupPath = RegSchannelPath + GetSchannelGroup();
             using var regSchannelGroupKey = Registry.LocalMachine.OpenSubKey(regChannelGroupPath);
+            // A missing group key leaves the map empty, so every setting counts as enabled.
+            if (regSchannelGroupKey == null)
+            {
+                return schannelGroupSettingsMap;
+            }
 
             // Iterate through cipher subkeys.
             foreach (var regGroupSubKeyName in regSchannelGroupKey.GetSubKeyNames())

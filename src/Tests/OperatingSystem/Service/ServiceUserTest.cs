@@ -104,7 +104,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.Service
         /// </summary>
         private Severity DetermineSeverity(string user)
         {
-            user = Regex.Replace(user.ToUpper(), @"\s+", string.Empty);
+            user = Regex.Replace(user.ToUpperInvariant(), @"\s+", string.Empty);
             // SYSTEM is checked first, so any name that contains it is Critical, even if it also
             // contains NETWORKSERVICE.
             if (user.Contains("SYSTEM"))
