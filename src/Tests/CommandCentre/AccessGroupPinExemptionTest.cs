@@ -135,6 +135,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre
                 MembershipCount = cardholderMemershipCount;
             }
         }
+
+        #endregion Protected Methods
     }
 }
-#endregion Protected Methods

@@ -46,37 +46,37 @@ internal class DisabledControllerTamperTest(ITestParams testParams) : Base.Test(
 
         // The query only runs when a Frazzle table exists, wrapped in Exec so that a database
         // without that table never compiles the inner SELECT and fails.
-        const string commandBuilder = "IF EXISTS(SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'Frazzle')\r\n                " +
+        const string frazzleQuery = "IF EXISTS(SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'Frazzle')\r\n                " +
                                       "Exec('SELECT FTItem.ID, FTItem.Name, FTItemType.NameKeyCode FROM Frazzle\r\n                " +
                                       "INNER JOIN FTItem ON FTItem.ID = Frazzle.FTItemID\r\n                " +
                                       "INNER JOIN FTItemType ON FTItem.TypeID = FTItemType.ID\r\n                " +
                                       "WHERE FTItem.TypeID IN (152,189)" +
                                       " AND FTItem.DeletionTime IS NULL AND FTItem.HomeServerID = 0 AND Frazzle.TamperDisabled != 0\r\n" +
                                       "                ORDER BY FTItem.Name')";
-        var fenceControllers = await DatabaseHelper.ExecuteQueryAndProcess(commandBuilder, ProcessControllers);
+        var fenceControllers = await DatabaseHelper.ExecuteQueryAndProcess(frazzleQuery, ProcessControllers);
 
         // Guarded on the DisableFrontTamper column, so databases whose Bert table lacks it return
         // no rows instead of an error.
-        const string commandBuilder1 = "IF EXISTS(SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'Bert' AND COLUMN_NAME = 'DisableFrontTamper')\r\n                " +
+        const string bertQuery = "IF EXISTS(SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'Bert' AND COLUMN_NAME = 'DisableFrontTamper')\r\n                " +
                                        "EXEC('SELECT FTItem.ID, FTItem.Name, FTItemType.NameKeyCode FROM Bert\r\n                " +
                                        "INNER JOIN FTItem ON FTItem.ID = Bert.FTItemID\r\n                " +
                                        "INNER JOIN FTItemType ON FTItem.TypeID = FTItemType.ID\r\n                " +
                                        "AND FTItem.DeletionTime IS NULL AND FTItem.HomeServerID = 0 AND (Bert.DisableFrontTamper = 1 OR Bert.DisableRearTamper = 1)\r\n                " +
                                        "ORDER BY FTItem.Name')";
-        var bertControllers = await DatabaseHelper.ExecuteQueryAndProcess(commandBuilder1, ProcessControllers);
+        var bertControllers = await DatabaseHelper.ExecuteQueryAndProcess(bertQuery, ProcessControllers);
 
         List<Controller> disabledTamperControllers;
         // When SiteItem has no ConfigurationData column, only the Frazzle and Bert results are
         // combined.
         if (await DatabaseHelper.IsValidColumn("SiteItem", "ConfigurationData"))
         {
-            const string commandBuilder2 = "SELECT FTItem.ID, FTItem.Name, FTItemType.NameKeyCode, SiteItem.ConfigurationData FROM SiteItem\r\n                    " +
+            const string siteItemQuery = "SELECT FTItem.ID, FTItem.Name, FTItemType.NameKeyCode, SiteItem.ConfigurationData FROM SiteItem\r\n                    " +
                                            "INNER JOIN FTItem ON FTItem.ID = SiteItem.FTItemID\r\n                    " +
                                            "INNER JOIN FTItemType ON FTItem.TypeID = FTItemType.ID\r\n                    " +
                                            "WHERE FTItem.TypeID IN (5,68,91,117)" +
                                            " AND FTItem.DeletionTime IS NULL AND FTItem.HomeServerID = 0\r\n                    " +
                                            "ORDER BY FTItem.Name";
-            var cxxxControllers = await DatabaseHelper.ExecuteQueryAndProcess(commandBuilder2, ProcessCxxxControllers);
+            var cxxxControllers = await DatabaseHelper.ExecuteQueryAndProcess(siteItemQuery, ProcessCxxxControllers);
             // Distinct relies on the equality of TypedItem; if that is reference equality, a
             // controller returned by two queries would appear twice.
             disabledTamperControllers =

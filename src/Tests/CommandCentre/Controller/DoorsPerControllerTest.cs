@@ -48,7 +48,7 @@ internal class DoorsPerControllerTest(ITestParams testParams) : Base.Test(testPa
 
         // The subquery keeps only controllers with more than MAX_SUGGESTED_DOOR_COUNT relations
         // to live doors on this server, so every returned row belongs to a flagged controller.
-        var commandBuilder = "SELECT ft.name AS 'Controller', ft.Id AS 'Controller Id', ft2.name as 'Door', ft2.ID as 'Door Id'\r\n                  " +
+        var query = "SELECT ft.name AS 'Controller', ft.Id AS 'Controller Id', ft2.name as 'Door', ft2.ID as 'Door Id'\r\n                  " +
                                       "FROM FTItem ft\r\n                  " +
                                       "JOIN DoorRelation dr ON dr.RelatedItemID = ft.ID\r\n                  " +
                                       "JOIN FTItem ft2 ON ft2.ID = dr.DoorID\r\n                  " +
@@ -68,7 +68,7 @@ internal class DoorsPerControllerTest(ITestParams testParams) : Base.Test(testPa
                                       "AND RelationCode = 99 -- Controller\r\n\t                  " +
                                       "GROUP BY dr2.RelatedItemID\r\n\t                  " +
                                       $"HAVING COUNT(*) > {MAX_SUGGESTED_DOOR_COUNT}\r\n                  )";
-        var controllerDoorAssociations = await DatabaseHelper.ExecuteQueryAndProcess(commandBuilder, ConvertResultsToControllerDoorDictionary);
+        var controllerDoorAssociations = await DatabaseHelper.ExecuteQueryAndProcess(query, ConvertResultsToControllerDoorDictionary);
 
         var controllerDoorDetailsDictionary = new Dictionary<string, List<string>>();
 

@@ -58,13 +58,13 @@ internal class FourREightRModuleTest(ITestParams testParams) : Base.Test(testPar
         IDictionary<string, object> summary = new Dictionary<string, object>();
         IDictionary<string, object> details = new Dictionary<string, object>();
 
-        const string commandBuilder = "SELECT ft.ID, ft.Name, b.ReaderVariant\r\n\t\t\t\t" +
+        const string query = "SELECT ft.ID, ft.Name, b.ReaderVariant\r\n\t\t\t\t" +
                                       "FROM FTItem ft\r\n\t\t\t\t" +
                                       "INNER JOIN Bert b on b.FTItemID = ft.ID\r\n\t\t\t\t" +
                                       "INNER JOIN FTItemType fttype on fttype.ID = ft.TypeID\r\n\t\t\t\t" +
                                       "WHERE (ft.TypeID = 117 OR ft.TypeID = 277) AND ft.DeletionTime IS NULL AND ft.HomeServerID = 0\r\n\t\t\t\t" +
                                       "ORDER BY ft.Name";
-        var controllers = await DatabaseHelper.ExecuteQueryAndProcess(commandBuilder, ProcessControllers);
+        var controllers = await DatabaseHelper.ExecuteQueryAndProcess(query, ProcessControllers);
 
         // Every mapped module type adds a summary and a details entry, even when no controllers
         // use it; unmapped ReaderVariant values are never reported.

@@ -32,7 +32,7 @@ internal class LegacyEncryptionTest(ITestParams testParams) : Base.Test(testPara
     {
         // The SQL is assembled dynamically so the Certificate filter is added only when that
         // column exists.
-        const string commandBuilder = "DECLARE @sql varchar(max) = N'SELECT ft.ID, ft.Name, fttype.NameKeyCode\r\n\t\t\t\t\t\t\t  " +
+        const string query = "DECLARE @sql varchar(max) = N'SELECT ft.ID, ft.Name, fttype.NameKeyCode\r\n\t\t\t\t\t\t\t  " +
                                       "FROM Bert b\r\n\t\t\t\t\t\t\t  " +
                                       "INNER JOIN FTItem ft on ft.ID = b.FTItemID\r\n\t\t\t\t\t\t\t  " +
                                       "INNER JOIN FTItemType fttype on fttype.ID = ft.TypeID\r\n\t\t\t\t\t\t\t  " +
@@ -42,7 +42,7 @@ internal class LegacyEncryptionTest(ITestParams testParams) : Base.Test(testPara
                                       "SET @sql = @sql + N' ORDER BY ft.Name'\r\n" +
                                       "EXEC(@sql)";
         // The reader is turned directly into the TestResult inside the query callback.
-        return await DatabaseHelper.ExecuteQueryAndProcess(commandBuilder, GenerateResults);
+        return await DatabaseHelper.ExecuteQueryAndProcess(query, GenerateResults);
     }
 
     private async Task<TestResult> GenerateResults(SqlDataReader legacyEncryptionDataReader)
