@@ -69,7 +69,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
                 if (minPwdLength < CAPSS_PW_LEN) { details.Add("Minimum password length", minPwdLength); }
                 // Any interval above zero fails, matching CAPSS_PW_CHANGE_INTERVAL; a negative
                 // value would pass.
-                if (changeInterval > 0) { details.Add("Minimum time between password changes", changeInterval); }
+                if (changeInterval > CAPSS_PW_CHANGE_INTERVAL) { details.Add("Minimum time between password changes", changeInterval); }
                 if (rememberExpiredPwd < CAPSS_REMEMBER_EXPIRED_PW) { details.Add("Password history to maintain", rememberExpiredPwd); }
                 // Any expiry value other than -1, including 0, is reported as expiry being
                 // enabled.

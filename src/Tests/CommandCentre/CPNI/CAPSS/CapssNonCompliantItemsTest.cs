@@ -22,7 +22,7 @@ class CapssNonCompliantItemsTest : CapssTestBase
     {
         get
         {
-            return base.GetTestProfiles + " : " + Zalmelin.Security.SecurityHealthCheck.Results.Profile.AacsClass2And3.Description();
+            return base.GetTestProfiles + " : " + Profile.AacsClass2And3.Description();
         }
     }
 

@@ -57,6 +57,6 @@ class CapssOperatorLockoutDurationTest : CapssTestBase
         }
         summary.Add("Operator lockout is correctly configured", !recommendations.Any());
         // The count is 1 on failure and 0 on pass, because a single setting is checked.
-        return new TestResult(recommendations.Any() ? 1 : 0, severity, recommendations, summary, details); ;
+        return new TestResult(recommendations.Any() ? 1 : 0, severity, recommendations, summary, details);
     }
 }

@@ -60,8 +60,8 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
             
             //this will return the operator groups with the misconfigured auto logoffs
             var misConfiguredOperatorGroups = await DatabaseHelper.ExecuteQueryAndProcess(
-                $@"DECLARE @adminMaxLogoffTime int = {15}
-                                       DECLARE @nonAdminMaxLogoffTime int = {120};
+                $@"DECLARE @adminMaxLogoffTime int = {CapssAdminLogoffTimeout}
+                                       DECLARE @nonAdminMaxLogoffTime int = {CapssNonAdminLogoffTimeout};
 
                                         WITH cteOperatorGroups (GroupID, GroupName, AutoLogoff, ContainsAdmin)
                                         AS ( SELECT OperatorClub.ftitemid, max(FTItem.Name), max(autologoff) AutoLogoff, 
@@ -84,7 +84,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
                 GetOperatorGroups, true);
 
             var misconfiguredAdminWorkstationCount = 0;
-            var misconfigurednNonAdminWorkstationCount = 0;
+            var misconfiguredNonAdminWorkstationCount = 0;
             var severity = Severity.None;
             ICollection<string> recommendations = new List<string>();
             IDictionary<string, object> summary = new Dictionary<string, object>();
@@ -96,7 +96,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
             if (misConfiguredOperatorGroups.Count == 0 ||
                 (!hasCapssOrAacsClass2and3 && !misConfiguredOperatorGroups.Any(og => og.IsAdmin)))
             {
-                return new TestResult(misconfiguredAdminWorkstationCount + misconfigurednNonAdminWorkstationCount, severity,
+                return new TestResult(misconfiguredAdminWorkstationCount + misconfiguredNonAdminWorkstationCount, severity,
                     recommendations,
                     summary, details);
             }
@@ -132,10 +132,10 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
                     // workstation is in both.
                     misconfiguredAdminWorkstationCount = finalResults.Count(w => w.HasAdminOperatorGroup);
                     summary.Add(
-                        $"Number of workstations with administrator operator groups that results in administrators not logging off within {15} minutes.",
+                        $"Number of workstations with administrator operator groups that results in administrators not logging off within {CapssAdminLogoffTimeout} minutes.",
                         misconfiguredAdminWorkstationCount);
                     details.Add(
-                        $"Workstations and administrator operator groups not enforcing the {15} minute logoff",
+                        $"Workstations and administrator operator groups not enforcing the {CapssAdminLogoffTimeout} minute logoff",
                         finalResults.Where(w => w.HasAdminOperatorGroup).Select(ag => ag.Report(true)));
                 }
 
@@ -147,18 +147,18 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
                     {
                         severity = Severity.High;
                         recommendations.Add("Configure workstation/non-admin operator group to logoff within 120min");
-                        misconfigurednNonAdminWorkstationCount = finalResults.Count(w => w.HasNonAdminOperatorGroup);
+                        misconfiguredNonAdminWorkstationCount = finalResults.Count(w => w.HasNonAdminOperatorGroup);
                         summary.Add(
-                            $"Number of workstations with non-administrator operator groups that results in non-administrators not logging off within {120} minutes.",
-                            misconfigurednNonAdminWorkstationCount);
+                            $"Number of workstations with non-administrator operator groups that results in non-administrators not logging off within {CapssNonAdminLogoffTimeout} minutes.",
+                            misconfiguredNonAdminWorkstationCount);
                         details.Add(
-                            $"Workstations and non-administrator operator groups not enforcing the {120} minute logoff",
+                            $"Workstations and non-administrator operator groups not enforcing the {CapssNonAdminLogoffTimeout} minute logoff",
                             finalResults.Where(w => w.HasNonAdminOperatorGroup).Select(ag => ag.Report(false)));
                     }
                 }
             }
 
-            return new TestResult(misconfiguredAdminWorkstationCount + misconfigurednNonAdminWorkstationCount, severity, recommendations,
+            return new TestResult(misconfiguredAdminWorkstationCount + misconfiguredNonAdminWorkstationCount, severity, recommendations,
                 summary, details);
         }
 
@@ -241,8 +241,8 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
         private bool IncludeOperatorGroup(OperatorGroupAutoLogoff invalidOperatorGroup,
             WorkstationAutoLogOff workstation)
         {
-            return ((invalidOperatorGroup.IsAdmin && workstation.AutoLogoff > 15) ||
-                    (!invalidOperatorGroup.IsAdmin && workstation.AutoLogoff > 120) ||
+            return ((invalidOperatorGroup.IsAdmin && workstation.AutoLogoff > CapssAdminLogoffTimeout) ||
+                    (!invalidOperatorGroup.IsAdmin && workstation.AutoLogoff > CapssNonAdminLogoffTimeout) ||
                     workstation.AutoLogoff == WorkstationGroupAutoLogoffDisabled);
         }
 

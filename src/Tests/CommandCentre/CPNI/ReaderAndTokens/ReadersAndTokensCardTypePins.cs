@@ -33,7 +33,7 @@ FROM CardType ct
 INNER JOIN FTItem ft on ft.ID = ct.FTItemID
 WHERE ft.DeletionTime IS NULL
     AND ft.HomeServerID = 0
-    AND ft.TypeID = {3}
+    AND ft.TypeID = {(int)MileVo.FTItemType.CardType}
     AND ct.PinLength = 0",
                 GenerateResults,
                 true);

@@ -34,7 +34,7 @@ FROM HBUSTerminals ht
 INNER JOIN FTItem ft on ft.ID = ht.FTItemID
 WHERE ft.DeletionTime IS NULL
     AND ft.HomeServerID = 0
-    AND ft.TypeID in ({144},{200})
+    AND ft.TypeID in ({(int)MileVo.FTItemType.HBUSTerminal},{(int)MileVo.FTItemType.HBUSContactReader})
     AND ht.RepeatedLogonUseDefaults <> 1
     AND (ht.EnableLockout = 0 OR ht.FailedLogonAttempt > 3 OR ht.SubsequentFailedLogonAttempt > 1)",
                 GenerateResults,

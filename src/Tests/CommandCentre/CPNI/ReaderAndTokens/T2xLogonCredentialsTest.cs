@@ -33,7 +33,7 @@ FROM HBusTerminals ht
 INNER JOIN FTItem ft on ft.ID = ht.FTItemID
 WHERE ft.DeletionTime IS NULL
     AND ft.HomeServerID = 0
-    AND ft.TypeID in ({144},{200})
+    AND ft.TypeID in ({(int)MileVo.FTItemType.HBUSTerminal},{(int)MileVo.FTItemType.HBUSContactReader})
     AND (ht.LogonCredential1 <> 0 OR ht.LogonCredential2 <> 1)",
                 GenerateResults,
                 true);
