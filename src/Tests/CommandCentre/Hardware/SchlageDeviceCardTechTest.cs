@@ -44,8 +44,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Hardware
 
         protected override IReadOnlyCollection<Severity> GetPossibleSeverities()
         {
-            IReadOnlyCollection<Severity> possibleSeverities = new List<Severity>() { Severity.None, Severity.High };
-            return possibleSeverities;
+            return new List<Severity>() { Severity.None, Severity.High };
         }
 
         protected override async Task<TestResult> DoTestAsync()

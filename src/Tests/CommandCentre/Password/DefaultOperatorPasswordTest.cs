@@ -32,10 +32,10 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Password
         protected override IEnumerable<string> GetPasswordsToCheckFor(Operator op)
         {
             // The pattern is the first initial followed by the last name; for first name "Joe" and
-            // last name "Bloggs" it gives "FBloggs" style "JBloggs". With an empty first name the
-            // last name alone is used. A null FirstName or LastName is not handled here.
-            var defaultPasswords = new string(op.FirstName.Length < 1 ? op.LastName : op.FirstName[0] + op.LastName);
-            return new List<string> { defaultPasswords };
+            // last name "Bloggs" it gives "JBloggs". With an empty first name the last name alone
+            // is used. A null FirstName or LastName is not handled here.
+            var defaultPassword = op.FirstName.Length < 1 ? op.LastName : op.FirstName[0] + op.LastName;
+            return new List<string> { defaultPassword };
         }
 
         protected override TestResult GenerateResults(ICollection<Operator> flaggedPasswordOperators)

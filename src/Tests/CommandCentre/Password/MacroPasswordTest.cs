@@ -42,7 +42,7 @@ internal class MacroPasswordTest : PasswordTest
 			"m.FTItemID in (SELECT mcl.FTItemID FROM MacroCommandLine mcl)",
 			async macroPasswordDataReader => await ProcessMacroPasswords(macroPasswordDataReader, decryptMacroPasswordFunc), true);
 	}
-	private async Task<Func<byte[], Task<string>>> GetDecryptionFunction(bool hasRecoveryCodeEncryption)
+	private new async Task<Func<byte[], Task<string>>> GetDecryptionFunction(bool hasRecoveryCodeEncryption)
 	{
 		if (hasRecoveryCodeEncryption)
 		{

@@ -48,9 +48,7 @@ internal abstract class PasswordTest : Test
             {
                 // The decrypted bytes are read as UTF-8. A password that decrypts to zero
                 // bytes becomes an empty string and is flagged as blank.
-                var encoding = Encoding.UTF8;
-                var decrypted = await CryptoHelper.AesDecrypt(encryptedPassword, aesKey);
-                return encoding.GetString(decrypted);
+                return Encoding.UTF8.GetString(await CryptoHelper.AesDecrypt(encryptedPassword, aesKey));
             };
         }
         else

@@ -52,8 +52,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
             if (await DatabaseHelper.IsValidColumn("SingleValues", "CardTechEnforcement"))
             {
                 siteOverrideValid = ServerCardTechnologyOverrideOption.Available;
-                object tech = await DatabaseHelper.ExecuteScalar("select CardTechEnforcement from SingleValues ");
-                sitewideTechnology = (int)tech;
+                sitewideTechnology = (int)await DatabaseHelper.ExecuteScalar("select CardTechEnforcement from SingleValues ");
             }
             bool configColumnExists = await DatabaseHelper.IsValidColumn("SiteItem", "ConfigurationData");
             // EnabledReaders turns the check around compared with the other tests: a reader is

@@ -55,10 +55,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
             if (await DatabaseHelper.IsValidColumn("SingleValues", "CardTechEnforcement"))
             {
                 siteOverrideValid = ServerCardTechnologyOverrideOption.Available;
-                // The unboxing cast on the next line needs this to return one non-null int. No
-                // row, a NULL or another numeric type throws instead of falling back to 0.
-                object tech = await DatabaseHelper.ExecuteScalar("select CardTechEnforcement from SingleValues ");
-                sitewideTechnology = (int)tech;
+                // The unboxing cast needs the query to return one non-null int. No row, a NULL or
+                // another numeric type throws instead of falling back to 0.
+                sitewideTechnology = (int)await DatabaseHelper.ExecuteScalar("select CardTechEnforcement from SingleValues ");
             }
             // This decides whether the Seltenor IV query may read SiteItem.ConfigurationData, which
             // it can only do when the column exists.

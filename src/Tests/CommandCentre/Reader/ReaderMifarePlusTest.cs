@@ -54,8 +54,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
             if (await DatabaseHelper.IsValidColumn("SingleValues", "CardTechEnforcement"))
             {
                 siteOverrideValid = ServerCardTechnologyOverrideOption.Available;
-                object tech = await DatabaseHelper.ExecuteScalar("select CardTechEnforcement from SingleValues ");
-                sitewideTechnology = (int)tech;
+                sitewideTechnology = (int)await DatabaseHelper.ExecuteScalar("select CardTechEnforcement from SingleValues ");
             }
             bool configColumnExists = await DatabaseHelper.IsValidColumn("SiteItem", "ConfigurationData");
 
@@ -89,7 +88,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
             // the branch that is skipped. The fallback fills 0 for that column. Both branches must
             // return the four columns of @ReaderTable in the same order, because the reader reads
             // them by position.
-            string proxyQuery = @"DECLARE @ReaderTable TABLE (id int, name varchar(max), cardtechenforcement int, requireproximitycheck bit)
+            string proximityQuery = @"DECLARE @ReaderTable TABLE (id int, name varchar(max), cardtechenforcement int, requireproximitycheck bit)
 IF EXISTS(SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE COLUMN_NAME = 'RequireProximityCheck' AND TABLE_NAME = 'HBusReaders')
 	INSERT @ReaderTable EXEC('SELECT ft.ID, ft.Name, hr.CardTechEnforcement, hr.RequireProximityCheck
 						FROM FTItem ft 
@@ -107,7 +106,7 @@ ORDER BY name";
 
             // Only readers kept by ProcessHbusReadersWithProximitySetting come back. A reader with
             // MIFARE Plus enabled and column 3 set is dropped there.
-            var hbusReaders = (await DatabaseHelper.ExecuteQueryAndProcess(proxyQuery, ProcessHbusReadersWithProximitySetting))
+            var hbusReaders = (await DatabaseHelper.ExecuteQueryAndProcess(proximityQuery, ProcessHbusReadersWithProximitySetting))
                 .ToList();
             var recommendations = new List<string>();
             var results = new Dictionary<string, object>();
@@ -155,7 +154,7 @@ ORDER BY name";
 
         /// <summary>
         /// Columns are read by position: 0 id, 1 name, 2 CardTechEnforcement, 3 the proximity bit.
-        /// Changing the column order in proxyQuery breaks these casts.
+        /// Changing the column order in proximityQuery breaks these casts.
         /// </summary>
         private async Task<ICollection<HbusReader>> ProcessHbusReadersWithProximitySetting(System.Data.SqlClient.SqlDataReader hbusDataReader)
         {
@@ -169,13 +168,13 @@ ORDER BY name";
                     // Column 3 is a bit column, or the literal 0 when the column is missing. The
                     // (bool) cast needs a bit value, so the fallback literal must come through as
                     // one too.
-                    bool attributeMissing = (bool)hbusDataReader[3];
+                    bool proximityCheckEnabled = (bool)hbusDataReader[3];
                     //the value of CardTechEnforcement in SqlDataReader is an int
                     if (hbusDataReader.IsDBNull(2))
                     {
                         // A NULL enforcement value counts as MIFARE Plus enabled. The reader is
                         // always added, whatever its proximity setting.
-                        hbusReaders.Add(new HbusReader(id, name, true, attributeMissing));
+                        hbusReaders.Add(new HbusReader(id, name, true, proximityCheckEnabled));
                     }
                     else
                     {
@@ -185,9 +184,9 @@ ORDER BY name";
                         bool hasTechEnabled = Convert.ToBoolean((int)hbusDataReader[2] >> 2 & 1);
                         // Only readers with a problem are kept. A reader with the tech enabled and
                         // column 3 set is left out.
-                        if (hasTechEnabled is false || attributeMissing is false)
+                        if (hasTechEnabled is false || proximityCheckEnabled is false)
                         {
-                            hbusReaders.Add(new HbusReader(id, name, hasTechEnabled, attributeMissing));
+                            hbusReaders.Add(new HbusReader(id, name, hasTechEnabled, proximityCheckEnabled));
                         }
                     }
                 }

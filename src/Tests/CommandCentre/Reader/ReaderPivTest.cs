@@ -53,8 +53,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
             if (await DatabaseHelper.IsValidColumn("SingleValues", "CardTechEnforcement"))
             {
                 siteOverrideValid = ServerCardTechnologyOverrideOption.Available;
-                object tech = await DatabaseHelper.ExecuteScalar("select CardTechEnforcement from SingleValues ");
-                sitewideTechnology = (int)tech;
+                sitewideTechnology = (int)await DatabaseHelper.ExecuteScalar("select CardTechEnforcement from SingleValues ");
             }
             // false is passed for configColumnExists because this test runs no Seltenor IV query, so
             // the processor never needs SiteItem.ConfigurationData.

@@ -219,7 +219,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.Reader
               {
                 if ((bool)hbusDataReader[3])
                 {
-                  bHbusFlagValue = Convert.ToBoolean(((int)_siteTechnologyBitField >> (int)_technologyFlagIndex) & 1);
+                  bHbusFlagValue = Convert.ToBoolean((_siteTechnologyBitField >> (int)_technologyFlagIndex) & 1);
                 }
               }
               else
