@@ -152,11 +152,11 @@ public class CommandCentreVersion : IComparable<CommandCentreVersion>
         var releaseString = this.Release.ToString();
         // Assumes Release has at least three digits; a value such as 50 makes the substring length
         // negative and throws.
-        var release = releaseString.Substring(0, releaseString.Length - 2);
+        var major = releaseString.Substring(0, releaseString.Length - 2);
 
-        var released = releaseString.Substring(releaseString.Length - 2, 2);
+        var minor = releaseString.Substring(releaseString.Length - 2, 2);
         // For example, Release 800 and Build 5 format as "8.00.005".
-        return string.Format("{0}.{1:00}.{2:000}", release, released, this.Build);
+        return string.Format("{0}.{1:00}.{2:000}", major, minor, this.Build);
     }
 
     internal static class VersionHelper

@@ -150,10 +150,10 @@ public class ControllerVersionBase : IComparable<ControllerVersionBase>
     public override string ToString()
     {
         var releaseString = this.Release.ToString();
-        var release = releaseString.Substring(0, releaseString.Length - 2);
+        var major = releaseString.Substring(0, releaseString.Length - 2);
 
-        var released = releaseString.Substring(releaseString.Length - 2, 2);
-        return string.Format("{0}{1}.{2:00}{3}{4:000}{5}", this.Prefix, release, released, this.Infix, this.Build, this.Suffix);
+        var minor = releaseString.Substring(releaseString.Length - 2, 2);
+        return string.Format("{0}{1}.{2:00}{3}{4:000}{5}", this.Prefix, major, minor, this.Infix, this.Build, this.Suffix);
     }
 
     private int GetBuildVersion(string version)

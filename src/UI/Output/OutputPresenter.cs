@@ -475,16 +475,16 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
             {
                 // Automation runs post to a local endpoint. A CloudUrl given in the runtime
                 // options overrides either address.
-                string overlayUrl = App.RuntimeOptions.InAutomation ? "http://localhost:8085/api/shc" : "https://healthcheck.example/api/shc";
+                string uploadUrl = App.RuntimeOptions.InAutomation ? "http://localhost:8085/api/shc" : "https://healthcheck.example/api/shc";
 
                 if (App.RuntimeOptions.CloudUrl != null)
                 {
-                    logger.Trace("Override upload URL: " + overlayUrl);
-                    overlayUrl = App.RuntimeOptions.CloudUrl;
+                    logger.Trace("Override upload URL: " + uploadUrl);
+                    uploadUrl = App.RuntimeOptions.CloudUrl;
                 }
 
                 logger.Trace("Posting JSON");
-                var response = await client.PostAsync(overlayUrl, content);
+                var response = await client.PostAsync(uploadUrl, content);
 
                 // A non-success status throws here and ends in the generic upload error below.
                 response.EnsureSuccessStatusCode();
@@ -531,7 +531,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
                 if (messageText.Length > 0 && messageCaption.Length > 0)
                 {
                     logger.Trace("Displaying response dialog");
-                    var cmd = new CustomMessageDialog()
+                    var dialog = new CustomMessageDialog()
                     {
                         MessageText = messageText,
                         Title = messageCaption,
@@ -539,18 +539,18 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
                         HyperLinkText = hyperLinkText,
                         HyperLinkUrl = hyperLinkUrl
                     };
-                    cmd.ShowDialog();       // Show Message
+                    dialog.ShowDialog();       // Show Message
                 }
                 else if (stream.Length == 0)
                 {
                     logger.Trace("No content returned, showing default error message");
-                    var cmd = new CustomMessageDialog()
+                    var dialog = new CustomMessageDialog()
                     {
                         MessageText = Properties.Resources.UploadNoContentReturnedMessage,
                         Title = Properties.Resources.UploadResultErrorTitle,
                         MessageIcon = MessageBoxImage.Error,
                     };
-                    cmd.ShowDialog();
+                    dialog.ShowDialog();
                 }
                 
                 // Checked apart from the message branch, so a returned PDF is saved even after a

@@ -125,7 +125,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
         /// Declared with new; the base class's event is not raised by this class.
         /// </summary>
         public new event PropertyChangedEventHandler PropertyChanged;
-        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        protected new virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }

@@ -100,7 +100,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
             // Evaluated lazily, so the selection is read during the loop below.
             var selectedResults = Model.DisplayFriendlyTestResults.Where(result => result.IsSelected);
 
-            var hashset = new HashSet<Guid>();
+            var testsToRerun = new HashSet<Guid>();
             var oldResults = new HashSet<TestResult>();
             // Starts with every result, and the selected ones are removed. What is left is the
             // results kept from before.
@@ -110,7 +110,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
             {
                 var rawResult = Model.ResultsOutput.TestResults.FirstOrDefault(i => i.ID == displayResult.TestResult.ID);
                 oldResults.Remove(rawResult);
-                hashset.Add(displayResult.TestResult.ID);
+                testsToRerun.Add(displayResult.TestResult.ID);
             }
 
             // Export stays enabled only when every result is selected, meaning the rerun will be a
@@ -125,7 +125,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.UI.Output
             }
             Model.AllSelected = false;
 
-            OnRerunTests?.Invoke(this, new ReRunArgs {ToRerun = hashset, OldResults = oldResults });
+            OnRerunTests?.Invoke(this, new ReRunArgs {ToRerun = testsToRerun, OldResults = oldResults });
         }
 
         /// <summary>
