@@ -13,7 +13,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Results
     {
         private static readonly Task s_initializeTask = InitializeAsync();
 
-        private static string s_sHCVersion;
+        private static string s_shcVersion;
 
         private static string s_commandCentreVersion;
 
@@ -33,7 +33,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Results
                 s_initializeTask.Wait();
             }
 
-            settings.SHCVersion = s_sHCVersion;
+            settings.SHCVersion = s_shcVersion;
             settings.CommandCentreVersion = s_commandCentreVersion;
             settings.SiteSerialNumber = s_siteSerialNumber;
             settings.RunningProfiles = string.Join(", ", TestSetCreator.RunningProfiles.Select(p => p.Description()));
@@ -44,7 +44,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Results
         private static async Task InitializeAsync()
         {
             // SHC version
-            s_sHCVersion = Assembly.GetEntryAssembly().GetName().Version.VersionString();
+            s_shcVersion = Assembly.GetEntryAssembly().GetName().Version.VersionString();
 
             // CC Version
             s_commandCentreVersion = Utils.CommandCentreVersion.InstalledVersion()?.ToString();
