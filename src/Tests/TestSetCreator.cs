@@ -111,17 +111,17 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests
             }
 
             // loop through tests and determine if we can run them
-            foreach (ITest testInfo in allTests)
+            foreach (ITest test in allTests)
             {
                 // The Item1 list returned holds the runnable test instances. The Item2 list holds
                 // TestInfo for the ones that can't run.
-                if (testInfo.GetRunnability() == TestRunnability.Runnable)
+                if (test.GetRunnability() == TestRunnability.Runnable)
                 {
-                    runnableTests.Add(testInfo);
+                    runnableTests.Add(test);
                 }
                 else
                 {
-                    unrunnableTests.Add(testInfo.GetTestInfo());
+                    unrunnableTests.Add(test.GetTestInfo());
                 }
             }
 

@@ -65,8 +65,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
 
             if (severity > Severity.None)
             {
-                string recommendation = "Configure the Windows server to require strong ciphers.";
-                recommendations.Add(recommendation);
+                recommendations.Add("Configure the Windows server to require strong ciphers.");
             }
 
             return Task.FromResult(new TestResult(result.FlaggedItemCount, severity, recommendations, result.Summary, result.Details));

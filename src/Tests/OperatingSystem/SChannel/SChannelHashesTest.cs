@@ -57,8 +57,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
 
             if (severity > Severity.None)
             {
-                string recommendation = "Configure the Windows server to use modern hashing algorithms.";
-                recommendations.Add(recommendation);
+                recommendations.Add("Configure the Windows server to use modern hashing algorithms.");
             }
 
             return Task.FromResult(new TestResult(result.FlaggedItemCount, severity, recommendations, result.Summary, result.Details));

@@ -53,8 +53,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
 
             if (severity > Severity.None)
             {
-                string recommendation = "Configure the Windows server to require strong key exchange algorithms.";
-                recommendations.Add(recommendation);
+                recommendations.Add("Configure the Windows server to require strong key exchange algorithms.");
             }
 
             return Task.FromResult(new TestResult(result.FlaggedItemCount, severity, recommendations, result.Summary, result.Details));

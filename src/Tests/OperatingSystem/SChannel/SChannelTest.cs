@@ -40,10 +40,10 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
         /// </summary>
         protected override IReadOnlyCollection<Severity> GetPossibleSeverities()
         {
-            var o = GetIdealGroupSettingMap().Select(setting => setting.Value.Item2).ToList();
-            o.Add(Severity.None);
+            var possibleSeverities = GetIdealGroupSettingMap().Select(setting => setting.Value.Item2).ToList();
+            possibleSeverities.Add(Severity.None);
 
-            return o;
+            return possibleSeverities;
         }
 
         /// <summary>
@@ -54,8 +54,8 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
         {
             var schannelGroupSettingsMap = new Dictionary<string, bool>();
 
-            var regChannelGroupPath = RegSchannelPath + GetSchannelGroup();
-            using var regSchannelGroupKey = Registry.LocalMachine.OpenSubKey(regChannelGroupPath);
+            var regSchannelGroupPath = RegSchannelPath + GetSchannelGroup();
+            using var regSchannelGroupKey = Registry.LocalMachine.OpenSubKey(regSchannelGroupPath);
             // A missing group key leaves the map empty, so every setting counts as enabled.
             if (regSchannelGroupKey == null)
             {
@@ -103,10 +103,10 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
             foreach (var schannelSettingGroupNameKey in idealGroupSettingMap.Keys)
             {
                 // Ideal.
-                idealGroupSettingMap.TryGetValue(schannelSettingGroupNameKey, out var actualsettingModel);
+                idealGroupSettingMap.TryGetValue(schannelSettingGroupNameKey, out var idealSettingModel);
                 
                 // Ideal enabled setting
-                var enabled = actualsettingModel.Item1;
+                var shouldBeEnabled = idealSettingModel.Item1;
 
                 // Actual.
                 if (!actualSettingsMap.TryGetValue(schannelSettingGroupNameKey, out var isActuallyEnabled))
@@ -116,19 +116,18 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
                 }
 
                 // If actual is NOT ideal
-                if (enabled != isActuallyEnabled)
+                if (shouldBeEnabled != isActuallyEnabled)
                 {
                     // Max severity value will be applied at the end.
-                    assignedSeverity = assignedSeverity > actualsettingModel.Item2 ? assignedSeverity : actualsettingModel.Item2;
+                    assignedSeverity = assignedSeverity > idealSettingModel.Item2 ? assignedSeverity : idealSettingModel.Item2;
 
                     // Flag the item.
                     flaggedItemIDCounter++;
 
                     // Add details.
-                    details.Add(schannelSettingGroupNameKey, new SettingOutput(isActuallyEnabled, enabled, actualsettingModel.Item2));
+                    details.Add(schannelSettingGroupNameKey, new SettingOutput(isActuallyEnabled, shouldBeEnabled, idealSettingModel.Item2));
                 }
             }
-            var flaggedItems = flaggedItemIDCounter;
 
             // Summary.
             summary.Add("Number of non-ideal settings", flaggedItemIDCounter);
@@ -138,7 +137,7 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.OperatingSystem.SChannel
             severity = assignedSeverity;
 
             return new TestResult(
-                flaggedItems,
+                flaggedItemIDCounter,
                 severity,
                 recommendations,
                 summary,
