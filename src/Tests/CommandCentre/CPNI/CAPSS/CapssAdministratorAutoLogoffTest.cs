@@ -13,8 +13,6 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
         /// display as Disabled.
         /// </summary>
         private const int Disabled = -1;
-        private const int AdminAutoLogoffMaximumAllowed = 15;
-        private const int NonAdminAutoLogoffMaximumAllowed = 120;
 
         public CapssAdministratorAutoLogoffTest(ITestParams testParams) : base(testParams)
         { }
@@ -52,8 +50,8 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
             // 120 minutes, and only when their own timeout is NULL does the default apply. Admin
             // groups are excluded from the second branch, so no group appears in both sets.
             var operatorGroups = await DatabaseHelper.ExecuteQueryAndProcess(
-                             $@"DECLARE @adminMaxLogoffTime int = {AdminAutoLogoffMaximumAllowed}
-                           DECLARE @nonAdminMaxLogoffTime int = {NonAdminAutoLogoffMaximumAllowed}
+                             $@"DECLARE @adminMaxLogoffTime int = {CapssAdminLogoffTimeout}
+                           DECLARE @nonAdminMaxLogoffTime int = {CapssNonAdminLogoffTimeout}
                            DECLARE @disabled int = {Disabled}
                            DECLARE @defaultLogoff int
                            SELECT @defaultLogoff = AutomaticLogoffTimeOut FROM OperatorSiteRestrictions;
@@ -101,9 +99,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
                     // enough.
                     var defaultAutoLogoffTime = operatorGroups.First().DefaultLogoff;
                     details.Add("Server Properties operator default automatic logoff", operatorGroups.First().DefaultLogoff == Disabled ? "Disabled" : defaultAutoLogoffTime);
-                    recommendations.Add($"Change admin operators to logoff within {AdminAutoLogoffMaximumAllowed} minutes inactivity");
-                    summary.Add($"Number of administrator operator groups not configured to logoff after {AdminAutoLogoffMaximumAllowed} minutes or less", nonCompliantGroupCount);
-                    details.Add($"Administrator operator groups not enforcing {AdminAutoLogoffMaximumAllowed} minute logoff",
+                    recommendations.Add($"Change admin operators to logoff within {CapssAdminLogoffTimeout} minutes inactivity");
+                    summary.Add($"Number of administrator operator groups not configured to logoff after {CapssAdminLogoffTimeout} minutes or less", nonCompliantGroupCount);
+                    details.Add($"Administrator operator groups not enforcing {CapssAdminLogoffTimeout} minute logoff",
                         operatorGroups.Where(og => og.AdminGroup).Select(ag => ag.ToString()));
                 }
 
@@ -124,9 +122,9 @@ namespace Zalmelin.Security.SecurityHealthCheck.Tests.CommandCentre.CPNI.CAPSS
                             var defaultAutoLogoffTime = operatorGroups.First().DefaultLogoff;
                             details.Add("Server Properties operator default automatic logoff", operatorGroups.First().DefaultLogoff == Disabled ? "Disabled" : defaultAutoLogoffTime);
                         }
-                        recommendations.Add($"Change non-admin operators to logoff within {NonAdminAutoLogoffMaximumAllowed} minutes inactivity");
-                        summary.Add($"Number of non-administrator operator groups not configured to logoff after {NonAdminAutoLogoffMaximumAllowed} minutes or less", operatorGroups.Count(og => !og.AdminGroup));
-                        details.Add($"Non-administrator operator groups not enforcing {NonAdminAutoLogoffMaximumAllowed} minute logoff",
+                        recommendations.Add($"Change non-admin operators to logoff within {CapssNonAdminLogoffTimeout} minutes inactivity");
+                        summary.Add($"Number of non-administrator operator groups not configured to logoff after {CapssNonAdminLogoffTimeout} minutes or less", operatorGroups.Count(og => !og.AdminGroup));
+                        details.Add($"Non-administrator operator groups not enforcing {CapssNonAdminLogoffTimeout} minute logoff",
                             operatorGroups.Where(og => !og.AdminGroup).Select(ag => ag.ToString()));
                     }
                 }
